@@ -1,0 +1,1357 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using ICSharpCode.SharpZipLib.Zip;
+using UnityEngine;
+
+/// <summary>
+/// Single instance that loads every data table on Awake and serves entries by key. Lookups log an
+/// error and return null or empty rather than throwing, except the Max getters on an empty table.
+/// </summary>
+public class TableManager : SingletonMonoBehaviour<TableManager>
+{
+	public readonly bool m_Encrypt = true;
+
+	private const string m_EncryptKey = "YOUR_TABLE_ENCRYPTION_KEY";
+
+	private int m_MaxLevel;
+
+	private int m_MaxTuneLevel;
+
+	private string m_AnalysisTableName;
+
+	private bool m_LoadPatchData;
+
+	private byte[] m_PatchData;
+
+	private Dictionary<int, TBCityLevel> m_TBCityLevelDic = new Dictionary<int, TBCityLevel>();
+
+	private Dictionary<int, TBPRLevel> m_TBPRLevelDic = new Dictionary<int, TBPRLevel>();
+
+	private Dictionary<int, TBTapBoosterLevel> m_TBTapboosterLevelDic = new Dictionary<int, TBTapBoosterLevel>();
+
+	private Dictionary<int, TBTaxBoosterLevel> m_TBTaxBoosterLevelDic = new Dictionary<int, TBTaxBoosterLevel>();
+
+	private Dictionary<int, TBTimeResult> m_TBTimeResultDic = new Dictionary<int, TBTimeResult>();
+
+	private Dictionary<string, TBEvent> m_TBEventDic = new Dictionary<string, TBEvent>();
+
+	private Dictionary<string, TBCaption> m_TBCaptionDic = new Dictionary<string, TBCaption>();
+
+	private Dictionary<int, TBRevival> m_TBRevivalDic = new Dictionary<int, TBRevival>();
+
+	private Dictionary<string, TBBasic> m_TBBasicDic = new Dictionary<string, TBBasic>();
+
+	private Dictionary<string, TBNPCCaption> m_TBNPCCaptionDic = new Dictionary<string, TBNPCCaption>();
+
+	private Dictionary<int, TBCoupon> m_TBCouponDic = new Dictionary<int, TBCoupon>();
+
+	private Dictionary<int, TBFestivalLevel> m_TBFestivalLevelDic = new Dictionary<int, TBFestivalLevel>();
+
+	private Dictionary<string, TBArdorVehicle> m_TBArdorShopVehicleDic = new Dictionary<string, TBArdorVehicle>();
+
+	private Dictionary<string, TBShop> m_TBShopDic = new Dictionary<string, TBShop>();
+
+	private Dictionary<int, TBMission> m_TBMissionDic = new Dictionary<int, TBMission>();
+
+	private Dictionary<string, int> m_ParseColumnDic = new Dictionary<string, int>();
+
+	private List<string> m_ParseLineList = new List<string>();
+
+	/// <summary>
+	/// Stored in PlayerPrefs under "Language". "NONE" is returned when it was never set, and
+	/// GetCaption replaces that value on first use.
+	/// </summary>
+	public string Language
+	{
+		get
+		{
+			return PlayerPrefs.GetString("Language", "NONE");
+		}
+		set
+		{
+			PlayerPrefs.SetString("Language", value);
+		}
+	}
+
+	private void Awake()
+	{
+		Load();
+	}
+
+	/// <summary>
+	/// The tables load one after another, each overwriting the shared parse state. The order does
+	/// not matter because each loader consumes its rows before the next one starts.
+	/// </summary>
+	public void Load()
+	{
+		LoadCityLevelTable();
+		LoadPRLevelTable();
+		LoadTapBoosterLevelTable();
+		LoadTaxBoosterLevelTable();
+		LoadTimeResultTable();
+		LoadEventTable();
+		LoadCaptionTable();
+		LoadRevivalTable();
+		LoadBasicTable();
+		LoadNPCCaptionTable();
+		LoadFestivalLevelTable();
+		LoadArdorShopVehicleTable();
+		LoadShopTable();
+		LoadMissionTable();
+	}
+
+	public void LoadPatchData(byte[] bytes)
+	{
+		m_LoadPatchData = true;
+		m_PatchData = bytes;
+		m_LoadPatchData = false;
+		m_PatchData = null;
+	}
+
+	/// <summary>
+	/// Reads a table from Resources under "Table/" unless patch mode is on. In patch mode it reads
+	/// the matching zip entry, and an entry that is missing or unreadable yields empty name and
+	/// data, which makes Analysis return false and leaves that table's previous contents in place.
+	/// </summary>
+	private TableFileInfo GetTextAsset(string fileName)
+	{
+		string path = "Table/" + fileName;
+		TextAsset textAsset = null;
+		if (!m_LoadPatchData)
+		{
+			textAsset = (TextAsset)Resources.Load(path, typeof(TextAsset));
+			TableFileInfo result = new TableFileInfo(textAsset.name, textAsset.text);
+			return result;
+		}
+		string patchData = GetPatchData(fileName);
+		if (patchData != string.Empty)
+		{
+			TableFileInfo result2 = new TableFileInfo(fileName, patchData);
+			return result2;
+		}
+		return new TableFileInfo(string.Empty, string.Empty);
+	}
+
+	// 패치 받아 온 데이터를 파싱하여 읽는다.
+	private string GetPatchData(string tableName)
+	{
+		try
+		{
+			MemoryStream baseInputStream = new MemoryStream(m_PatchData);
+			ZipInputStream val = new ZipInputStream((Stream)baseInputStream);
+			val.Password = "1234";
+			ZipEntry nextEntry = val.GetNextEntry();
+			while (nextEntry != null)
+			{
+				string name = nextEntry.Name;
+				string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(name);
+				if (tableName.Equals(fileNameWithoutExtension))
+				{
+					// The entry is copied through a 100 KB buffer into a growing stream, so an
+					// entry larger than the buffer is still read in full.
+					byte[] array = new byte[102400];
+					using (MemoryStream memoryStream = new MemoryStream())
+					{
+						int num = 0;
+						while ((num = val.Read(array, 0, array.Length)) > 0)
+						{
+							memoryStream.Write(array, 0, num);
+						}
+						string @string = Encoding.UTF8.GetString(memoryStream.ToArray());
+						baseInputStream.Close();
+						val.Close();
+						return @string;
+					}
+				}
+				nextEntry = val.GetNextEntry();
+			}
+			baseInputStream.Close();
+			val.Close();
+		}
+		catch (Exception ex)
+		{
+			MUtil.Log(ex.Message);
+		}
+		return string.Empty;
+	}
+
+	// 텍스트를 파싱하여 우리가 사용하는 형태로 가공한다.
+	private bool Analysis(TableFileInfo tableFileInfo, string index = "idx", string textData = "")
+	{
+		// An empty textData means the data comes from a table file, and its name is kept for error
+		// messages. A non-empty textData (the coupon path) is parsed instead, and the previous
+		// table name stays in place.
+		if (textData == string.Empty)
+		{
+			m_AnalysisTableName = tableFileInfo.m_FileName;
+		}
+		string text = string.Empty;
+		text = ((textData == string.Empty) ? tableFileInfo.m_Data : textData.Trim());
+		if (text == string.Empty)
+		{
+			return false;
+		}
+		// Decryption runs on the whole text before the header is searched, so the index column
+		// name is looked up in plain text, never in the stored form.
+		text = Singleton<DataManager>.Instance.Decrypt(text, m_EncryptKey, true, string.Empty);
+		m_ParseColumnDic.Clear();
+		// Everything before the first occurrence of the index column name is dropped, so any
+		// preamble ahead of the header row is ignored. The match is case-sensitive, which is why
+		// the table loaders pass "IDX" rather than the default "idx".
+		int num = text.IndexOf(index);
+		string text2 = text.Substring(num);
+		string[] separator = new string[1] { "\r\n" };
+		// Rows are split only on "\r\n". Row 0 is the header and the rest become data rows,
+		// including any trailing empty row left by a final line break.
+		string[] array = text2.Split(separator, StringSplitOptions.None);
+		string[] array2 = array[0].Split(new char[1] { '\t' });
+		for (int i = 0; i < array2.Length; i++)
+		{
+			char[] trimChars = new char[3] { '\n', '\r', ' ' };
+			// Maps each header name to its column position, e.g. "IDX\tCost\tCaption" gives IDX=0,
+			// Cost=1, Caption=2. A repeated header name makes Add throw.
+			m_ParseColumnDic.Add(array2[i].Trim(trimChars), i);
+		}
+		m_ParseLineList.Clear();
+		for (int j = 1; j < array.Length; j++)
+		{
+			m_ParseLineList.Add(array[j]);
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Looks up a column by header name and parses it as int. An empty cell gives 0 with no log
+	/// entry. A non-numeric cell is logged and also gives 0.
+	/// </summary>
+	private int GetInt(string[] fields, string columnName)
+	{
+		if (!m_ParseColumnDic.ContainsKey(columnName))
+		{
+			MUtil.LogError("Not Exist Key:" + m_AnalysisTableName + " " + columnName);
+		}
+		int num = m_ParseColumnDic[columnName];
+		int result;
+		// TryParse sets result to 0 on failure, so a bad cell never stops the load; it only shows
+		// up in the log.
+		bool flag = int.TryParse(fields[num], out result);
+		if (!flag && !fields[num].Equals(string.Empty))
+		{
+			MUtil.LogError("Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[num]);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Same contract as GetInt, using long for values that can exceed the int range, such as costs
+	/// and experience.
+	/// </summary>
+	private long GetLong(string[] fields, string columnName)
+	{
+		if (!m_ParseColumnDic.ContainsKey(columnName))
+		{
+			MUtil.LogError("Not Exist Key:" + m_AnalysisTableName + " " + columnName);
+		}
+		int num = m_ParseColumnDic[columnName];
+		long result;
+		bool flag = long.TryParse(fields[num], out result);
+		if (!flag && !fields[num].Equals(string.Empty))
+		{
+			MUtil.LogError("Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[num]);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Same contract as GetInt. The number is parsed with the current culture's default formatting.
+	/// </summary>
+	private float GetFloat(string[] fields, string columnName)
+	{
+		if (!m_ParseColumnDic.ContainsKey(columnName))
+		{
+			MUtil.LogError("Not Exist Key:" + columnName);
+		}
+		int num = m_ParseColumnDic[columnName];
+		float result;
+		bool flag = float.TryParse(fields[num], out result);
+		if (!flag && !fields[num].Equals(string.Empty))
+		{
+			MUtil.LogError("Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[num]);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Returns the trimmed cell, with each literal backslash-n turned into a real line break so
+	/// captions can span lines. An empty or null cell gives an empty string.
+	/// </summary>
+	private string GetString(string[] fields, string columnName)
+	{
+		if (!m_ParseColumnDic.ContainsKey(columnName))
+		{
+			MUtil.LogError("Not Exist Key:" + columnName);
+		}
+		int num = m_ParseColumnDic[columnName];
+		string text = fields[num];
+		if (string.IsNullOrEmpty(text))
+		{
+			text = string.Empty;
+		}
+		else
+		{
+			text = text.Trim('\n', '\r', ' ').Replace("\\n", "\n");
+		}
+		return text;
+	}
+
+	private string GetStringOriginal(string[] fields, string columnName)
+	{
+		if (!m_ParseColumnDic.ContainsKey(columnName))
+		{
+			MUtil.LogError("Not Exist Key:" + columnName);
+		}
+		int num = m_ParseColumnDic[columnName];
+		string text = fields[num];
+		if (string.IsNullOrEmpty(text))
+		{
+			text = string.Empty;
+		}
+		else
+		{
+			text = text.Trim('\n', '\r', ' ').Replace("\\n", "\n");
+		}
+		return text;
+	}
+
+	private void LoadCityLevelTable()
+	{
+		if (!Analysis(GetTextAsset("CityLv"), "IDX"))
+		{
+			return;
+		}
+		// The old entries are cleared only after Analysis succeeds, so a table with no text keeps
+		// its earlier contents.
+		m_TBCityLevelDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			// An empty first cell ends the table. Rows after the first blank row are never loaded,
+			// and this also absorbs the empty line left by a trailing line break. The same rule
+			// applies in every loader below.
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBCityLevel tBCityLevel = new TBCityLevel();
+			tBCityLevel.Idx = GetInt(array, "IDX");
+			tBCityLevel.Exp = GetLong(array, "Exp");
+			tBCityLevel.CostCondition = GetInt(array, "CostCondition");
+			string @string = GetString(array, "Cost");
+			// Cost is read as a string and parsed with long.Parse. Unlike GetLong, an empty or
+			// non-numeric cell throws here instead of defaulting to 0.
+			tBCityLevel.Cost = long.Parse(@string);
+			tBCityLevel.TapBooster = GetFloat(array, "TapBooster");
+			tBCityLevel.TaxBooster = GetFloat(array, "TaxBooster");
+			tBCityLevel.Camera = GetInt(array, "Camera");
+			tBCityLevel.Building = GetInt(array, "Building");
+			tBCityLevel.SubBuild = GetInt(array, "SubBuild");
+			tBCityLevel.Helicopter = GetInt(array, "Helicopter");
+			tBCityLevel.LightPlane = GetInt(array, "LightPlane");
+			tBCityLevel.Plane = GetInt(array, "Plane");
+			tBCityLevel.Car = GetInt(array, "Car");
+			tBCityLevel.Ship = GetInt(array, "Ship");
+			tBCityLevel.Train = GetInt(array, "Train");
+			tBCityLevel.Caption = GetString(array, "Caption");
+			// Add throws on a repeated IDX, so the index column must be unique in every table.
+			m_TBCityLevelDic.Add(tBCityLevel.Idx, tBCityLevel);
+		}
+	}
+
+	/// <summary>
+	/// Returns null for an unknown level. Passing callUpdate=true suppresses the error log, for
+	/// callers that probe levels routinely, such as each frame.
+	/// </summary>
+	public TBCityLevel GetCityLevel(int idx, bool callUpdate = false)
+	{
+		if (m_TBCityLevelDic.ContainsKey(idx))
+		{
+			return m_TBCityLevelDic[idx];
+		}
+		string text = "CityLevel";
+		if (!callUpdate)
+		{
+			MUtil.LogError("Table : Not Exit Key " + text);
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Finds the largest Idx by scanning all entries. With an empty table the key stays at -1 and
+	/// the indexer throws.
+	/// </summary>
+	public TBCityLevel GetMaxCityLevel()
+	{
+		int num = -1;
+		foreach (KeyValuePair<int, TBCityLevel> item in m_TBCityLevelDic)
+		{
+			if (item.Value.Idx > num)
+			{
+				num = item.Value.Idx;
+			}
+		}
+		return m_TBCityLevelDic[num];
+	}
+
+	private void LoadPRLevelTable()
+	{
+		if (!Analysis(GetTextAsset("PrLv"), "IDX"))
+		{
+			return;
+		}
+		m_TBPRLevelDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBPRLevel tBPRLevel = new TBPRLevel();
+			tBPRLevel.Idx = GetInt(array, "IDX");
+			tBPRLevel.Type = GetString(array, "Type");
+			tBPRLevel.TypeValue = GetInt(array, "TypeValue");
+			tBPRLevel.Prefab = GetString(array, "Prefab");
+			tBPRLevel.Cost = GetLong(array, "Cost");
+			tBPRLevel.TapMargin = GetInt(array, "TapMargin");
+			tBPRLevel.TaxMargin = GetInt(array, "TaxMargin");
+			tBPRLevel.Speed = GetFloat(array, "Speed");
+			tBPRLevel.StanBy = GetFloat(array, "StandBy");
+			tBPRLevel.CityLevel = GetInt(array, "CityLv");
+			tBPRLevel.CityExp = GetLong(array, "CityExp");
+			tBPRLevel.Caption = GetString(array, "Caption");
+			m_TBPRLevelDic.Add(tBPRLevel.Idx, tBPRLevel);
+		}
+	}
+
+	public TBPRLevel GetPRLevel(int idx, bool callUpdate = false)
+	{
+		if (m_TBPRLevelDic.ContainsKey(idx))
+		{
+			return m_TBPRLevelDic[idx];
+		}
+		string text = "PRLevel";
+		if (!callUpdate)
+		{
+			MUtil.LogError("Table : Not Exit Key " + text);
+		}
+		return null;
+	}
+
+	public TBPRLevel GetMaxPRLevel()
+	{
+		int num = -1;
+		foreach (KeyValuePair<int, TBPRLevel> item in m_TBPRLevelDic)
+		{
+			if (item.Value.Idx > num)
+			{
+				num = item.Value.Idx;
+			}
+		}
+		return m_TBPRLevelDic[num];
+	}
+
+	public List<TBPRLevel> GetPRLevelList()
+	{
+		List<TBPRLevel> list = new List<TBPRLevel>();
+		foreach (KeyValuePair<int, TBPRLevel> item in m_TBPRLevelDic)
+		{
+			if (item.Value != null)
+			{
+				list.Add(item.Value);
+			}
+		}
+		if (list.Count <= 0)
+		{
+			MUtil.LogError("Table: Not Exist Key");
+		}
+		return list;
+	}
+
+	private void LoadTapBoosterLevelTable()
+	{
+		if (!Analysis(GetTextAsset("TapBoosterLv"), "IDX"))
+		{
+			return;
+		}
+		m_TBTapboosterLevelDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBTapBoosterLevel tBTapBoosterLevel = new TBTapBoosterLevel();
+			tBTapBoosterLevel.Idx = GetInt(array, "IDX");
+			tBTapBoosterLevel.Cost = GetLong(array, "Cost");
+			tBTapBoosterLevel.Booster = GetFloat(array, "Booster");
+			tBTapBoosterLevel.CityLevel = GetInt(array, "CityLv");
+			tBTapBoosterLevel.PRLevel = GetInt(array, "PrLv");
+			tBTapBoosterLevel.CityExp = GetLong(array, "CityExp");
+			tBTapBoosterLevel.Caption = GetString(array, "Caption");
+			m_TBTapboosterLevelDic.Add(tBTapBoosterLevel.Idx, tBTapBoosterLevel);
+		}
+	}
+
+	public TBTapBoosterLevel GetTapBoosterLevel(int idx, bool callUpdate = false)
+	{
+		if (m_TBTapboosterLevelDic.ContainsKey(idx))
+		{
+			return m_TBTapboosterLevelDic[idx];
+		}
+		string text = "TBTapBoosterLevel";
+		if (!callUpdate)
+		{
+			MUtil.LogError("Table : Not Exit Key " + text);
+		}
+		return null;
+	}
+
+	public TBTapBoosterLevel GetMaxTapBoosterLevel()
+	{
+		int num = -1;
+		foreach (KeyValuePair<int, TBTapBoosterLevel> item in m_TBTapboosterLevelDic)
+		{
+			if (item.Value.Idx > num)
+			{
+				num = item.Value.Idx;
+			}
+		}
+		return m_TBTapboosterLevelDic[num];
+	}
+
+	private void LoadTaxBoosterLevelTable()
+	{
+		if (!Analysis(GetTextAsset("TaxBoosterLv"), "IDX"))
+		{
+			return;
+		}
+		m_TBTaxBoosterLevelDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBTaxBoosterLevel tBTaxBoosterLevel = new TBTaxBoosterLevel();
+			tBTaxBoosterLevel.Idx = GetInt(array, "IDX");
+			tBTaxBoosterLevel.Cost = GetLong(array, "Cost");
+			tBTaxBoosterLevel.Booster = GetFloat(array, "Booster");
+			tBTaxBoosterLevel.CityLevel = GetInt(array, "CityLv");
+			tBTaxBoosterLevel.PRLevel = GetInt(array, "PrLv");
+			tBTaxBoosterLevel.CityExp = GetLong(array, "CityExp");
+			tBTaxBoosterLevel.Caption = GetString(array, "Caption");
+			m_TBTaxBoosterLevelDic.Add(tBTaxBoosterLevel.Idx, tBTaxBoosterLevel);
+		}
+	}
+
+	public TBTaxBoosterLevel GetTaxBoosterLevel(int idx, bool callUpdate = false)
+	{
+		if (m_TBTaxBoosterLevelDic.ContainsKey(idx))
+		{
+			return m_TBTaxBoosterLevelDic[idx];
+		}
+		string text = "TBTaxBoosterLevel";
+		if (!callUpdate)
+		{
+			MUtil.LogError("Table : Not Exit Key " + text);
+		}
+		return null;
+	}
+
+	public TBTaxBoosterLevel GetMaxTaxBoosterLevel()
+	{
+		int num = -1;
+		foreach (KeyValuePair<int, TBTaxBoosterLevel> item in m_TBTaxBoosterLevelDic)
+		{
+			if (item.Value.Idx > num)
+			{
+				num = item.Value.Idx;
+			}
+		}
+		return m_TBTaxBoosterLevelDic[num];
+	}
+
+	private void LoadTimeResultTable()
+	{
+		if (!Analysis(GetTextAsset("TimeResult"), "IDX"))
+		{
+			return;
+		}
+		m_TBTimeResultDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBTimeResult tBTimeResult = new TBTimeResult();
+			tBTimeResult.Idx = GetInt(array, "IDX");
+			tBTimeResult.Cost = GetLong(array, "Cost");
+			tBTimeResult.Time = GetInt(array, "Time");
+			tBTimeResult.Result = GetInt(array, "Result");
+			tBTimeResult.CityLevel = GetInt(array, "CityLv");
+			tBTimeResult.PRLevel = GetInt(array, "PrLv");
+			tBTimeResult.CityExp = GetLong(array, "CityExp");
+			tBTimeResult.Caption = GetString(array, "Caption");
+			m_TBTimeResultDic.Add(tBTimeResult.Idx, tBTimeResult);
+		}
+	}
+
+	public TBTimeResult GetTimeResult(int idx, bool callUpdate = false)
+	{
+		if (m_TBTimeResultDic.ContainsKey(idx))
+		{
+			return m_TBTimeResultDic[idx];
+		}
+		string text = "TBTimeResult";
+		if (!callUpdate)
+		{
+			MUtil.LogError("Table : Not Exit Key " + text);
+		}
+		return null;
+	}
+
+	public TBTimeResult GetMaxTimeResult()
+	{
+		int num = -1;
+		foreach (KeyValuePair<int, TBTimeResult> item in m_TBTimeResultDic)
+		{
+			if (item.Value.Idx > num)
+			{
+				num = item.Value.Idx;
+			}
+		}
+		return m_TBTimeResultDic[num];
+	}
+
+	private void LoadEventTable()
+	{
+		if (!Analysis(GetTextAsset("Event"), "IDX"))
+		{
+			return;
+		}
+		m_TBEventDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBEvent tBEvent = new TBEvent();
+			tBEvent.Idx = GetString(array, "IDX");
+			tBEvent.Type = GetString(array, "Type");
+			tBEvent.Effect = GetString(array, "Effect");
+			tBEvent.Image = GetString(array, "Image");
+			tBEvent.EffectValue01 = GetString(array, "EffectValue01");
+			tBEvent.EffectValue02 = GetString(array, "EffectValue02");
+			tBEvent.CityLevel = GetInt(array, "CityLv");
+			tBEvent.RewardPoint = GetInt(array, "RewardPoint");
+			tBEvent.Probability = GetFloat(array, "Probability");
+			tBEvent.Challenge = GetLong(array, "Challenge");
+			tBEvent.ChallengeProbability = GetFloat(array, "ChallengeProbability");
+			tBEvent.Defence = GetFloat(array, "Defense");
+			tBEvent.MinProbability = GetFloat(array, "MinProbability");
+			tBEvent.Caption = GetString(array, "Caption");
+			tBEvent.Discription = GetString(array, "Discription");
+			tBEvent.Sort = GetString(array, "Sort");
+			m_TBEventDic.Add(tBEvent.Idx, tBEvent);
+		}
+	}
+
+	public TBEvent GetEvent(string idx)
+	{
+		if (m_TBEventDic.ContainsKey(idx))
+		{
+			return m_TBEventDic[idx];
+		}
+		string text = "TBEvent";
+		MUtil.LogError("Table : Not Exit Key " + text);
+		return null;
+	}
+
+	public List<TBEvent> GetEventList()
+	{
+		if (m_TBEventDic.Count > 0)
+		{
+			List<TBEvent> list = new List<TBEvent>();
+			foreach (KeyValuePair<string, TBEvent> item in m_TBEventDic)
+			{
+				list.Add(item.Value);
+			}
+			return list;
+		}
+		string text = "TBEvent";
+		MUtil.LogError("Table: Not Exist Key : " + text);
+		return null;
+	}
+
+	private void LoadCaptionTable()
+	{
+		if (!Analysis(GetTextAsset("Caption"), "IDX"))
+		{
+			return;
+		}
+		m_TBCaptionDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBCaption tBCaption = new TBCaption();
+			tBCaption.Idx = GetString(array, "IDX");
+			tBCaption.KR = GetString(array, "KR");
+			tBCaption.US = GetString(array, "US");
+			tBCaption.JP = GetString(array, "JP");
+			m_TBCaptionDic.Add(tBCaption.Idx, tBCaption);
+		}
+	}
+
+	/// <summary>
+	/// Resolves the language once. A missing or "NONE" preference is replaced by KR or JP from the
+	/// system language, or US for any other, and saved to PlayerPrefs. An explicit language
+	/// argument of KR, JP or US overrides the saved one for this call only, and any other value
+	/// falls back to the saved setting.
+	/// </summary>
+	public string GetCaption(string idx, string language = "")
+	{
+		if (m_TBCaptionDic.ContainsKey(idx))
+		{
+			if (string.IsNullOrEmpty(Language) || Language.Equals("NONE"))
+			{
+				if (Application.systemLanguage == SystemLanguage.Korean)
+				{
+					Language = "KR";
+				}
+				else if (Application.systemLanguage == SystemLanguage.Japanese)
+				{
+					Language = "JP";
+				}
+				else
+				{
+					Language = "US";
+				}
+			}
+			// An unrecognised language argument falls through to the saved preference rather than
+			// returning empty.
+			if (language != string.Empty)
+			{
+				if (language.Equals("KR"))
+				{
+					return m_TBCaptionDic[idx].KR;
+				}
+				if (language.Equals("JP"))
+				{
+					return m_TBCaptionDic[idx].JP;
+				}
+				if (language.Equals("US"))
+				{
+					return m_TBCaptionDic[idx].US;
+				}
+			}
+			if (Language.Equals("KR"))
+			{
+				return m_TBCaptionDic[idx].KR;
+			}
+			if (Language.Equals("JP"))
+			{
+				return m_TBCaptionDic[idx].JP;
+			}
+			if (Language.Equals("US"))
+			{
+				return m_TBCaptionDic[idx].US;
+			}
+		}
+		// Reached when the key is missing or when the saved language is not KR, JP or US. Both
+		// cases log and return an empty string.
+		string text = "TBCaption";
+		MUtil.LogError("Table : Not Exit Key " + text + " key : " + idx);
+		return string.Empty;
+	}
+
+	private void LoadRevivalTable()
+	{
+		if (!Analysis(GetTextAsset("Revival"), "IDX"))
+		{
+			return;
+		}
+		m_TBRevivalDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBRevival tBRevival = new TBRevival();
+			tBRevival.Idx = GetInt(array, "IDX");
+			tBRevival.Type = GetString(array, "Type");
+			tBRevival.TypeLevel = GetInt(array, "TypeLv");
+			tBRevival.Value = GetFloat(array, "Value");
+			tBRevival.Caption = GetString(array, "Caption");
+			m_TBRevivalDic.Add(tBRevival.Idx, tBRevival);
+		}
+	}
+
+	public TBRevival GetRevival(int idx)
+	{
+		if (m_TBRevivalDic.ContainsKey(idx))
+		{
+			return m_TBRevivalDic[idx];
+		}
+		string text = "TBRevival";
+		MUtil.LogError("Table : Not Exit Key " + text);
+		return null;
+	}
+
+	/// <summary>
+	/// Returns the first entry whose Type and TypeLevel both match. Iteration follows the
+	/// dictionary's order, so the result is not guaranteed to be the lowest Idx.
+	/// </summary>
+	public TBRevival GetRevivalByType(string type, int level)
+	{
+		if (m_TBRevivalDic.Count > 0)
+		{
+			foreach (KeyValuePair<int, TBRevival> item in m_TBRevivalDic)
+			{
+				if (item.Value.Type == type && item.Value.TypeLevel == level)
+				{
+					return item.Value;
+				}
+			}
+		}
+		MUtil.LogError("Table: Not Exist Key : " + type);
+		return null;
+	}
+
+	/// <summary>
+	/// Picks the highest TypeLevel of the given type. Ties keep the first one seen, and levels must
+	/// be 0 or more to beat the starting -1.
+	/// </summary>
+	public TBRevival GetRevivalByTypeMax(string type)
+	{
+		int num = -1;
+		TBRevival result = null;
+		if (m_TBRevivalDic.Count > 0)
+		{
+			foreach (KeyValuePair<int, TBRevival> item in m_TBRevivalDic)
+			{
+				if (item.Value.Type == type && item.Value.TypeLevel > num)
+				{
+					num = item.Value.TypeLevel;
+					result = item.Value;
+				}
+			}
+		}
+		if (result == null)
+		{
+			MUtil.LogError("Table: Not Exist Key : " + type);
+		}
+		return result;
+	}
+
+	private void LoadBasicTable()
+	{
+		if (!Analysis(GetTextAsset("Basic"), "IDX"))
+		{
+			return;
+		}
+		m_TBBasicDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBBasic tBBasic = new TBBasic();
+			tBBasic.Idx = GetString(array, "IDX");
+			tBBasic.Value = GetString(array, "Value");
+			m_TBBasicDic.Add(tBBasic.Idx, tBBasic);
+		}
+	}
+
+	public string GetBasic(string idx)
+	{
+		if (m_TBBasicDic.ContainsKey(idx))
+		{
+			return m_TBBasicDic[idx].Value;
+		}
+		string text = "TBBasic";
+		MUtil.LogError("Table : Not Exit Key " + text);
+		return string.Empty;
+	}
+
+	private void LoadNPCCaptionTable()
+	{
+		if (!Analysis(GetTextAsset("Npc_Caption"), "IDX"))
+		{
+			return;
+		}
+		m_TBNPCCaptionDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBNPCCaption tBNPCCaption = new TBNPCCaption();
+			tBNPCCaption.Idx = GetString(array, "IDX");
+			tBNPCCaption.NPC = GetString(array, "Npc");
+			tBNPCCaption.NoticeTime = GetFloat(array, "Notice_Time");
+			tBNPCCaption.Order = GetInt(array, "Order");
+			tBNPCCaption.Type = GetString(array, "Type");
+			tBNPCCaption.Delay = GetFloat(array, "Delay");
+			tBNPCCaption.KR = GetString(array, "KR");
+			tBNPCCaption.US = GetString(array, "US");
+			tBNPCCaption.JP = GetString(array, "JP");
+			m_TBNPCCaptionDic.Add(tBNPCCaption.Idx, tBNPCCaption);
+		}
+	}
+
+	public TBNPCCaption GetNPCCaption(string idx)
+	{
+		if (m_TBNPCCaptionDic.ContainsKey(idx))
+		{
+			return m_TBNPCCaptionDic[idx];
+		}
+		string text = "TBNPCCaption";
+		MUtil.LogError("Table : Not Exit Key " + text);
+		return null;
+	}
+
+	public List<TBNPCCaption> GetNPCCaptionListbyType(string type)
+	{
+		List<TBNPCCaption> list = new List<TBNPCCaption>();
+		if (m_TBNPCCaptionDic.Count > 0)
+		{
+			foreach (KeyValuePair<string, TBNPCCaption> item in m_TBNPCCaptionDic)
+			{
+				if (item.Value.Type == type)
+				{
+					list.Add(item.Value);
+				}
+			}
+		}
+		return list;
+	}
+
+	public List<TBNPCCaption> GetNPCCaptionNoticeList()
+	{
+		List<TBNPCCaption> list = new List<TBNPCCaption>();
+		if (m_TBNPCCaptionDic.Count > 0)
+		{
+			foreach (KeyValuePair<string, TBNPCCaption> item in m_TBNPCCaptionDic)
+			{
+				// Notice captions apply when NPC is "all" or matches the current secretary name,
+				// ignoring case for the secretary. "all" itself is compared case-sensitively.
+				if (item.Value.Type == "Notice" && (item.Value.NPC == "all" || item.Value.NPC.ToLower() == SingletonMonoBehaviour<GameManager>.Instance.UserInfo.Secretary.ToLower()))
+				{
+					list.Add(item.Value);
+				}
+			}
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// The coupon table arrives as text from the caller rather than from Resources or the patch,
+	/// and it is parsed with the same decrypt-and-split path. Returns true only when at least one
+	/// coupon was loaded.
+	/// </summary>
+	public bool LoadCouponTable(string text)
+	{
+		// The default TableFileInfo is passed because Analysis ignores it when text is non-empty.
+		if (!Analysis(default(TableFileInfo), "IDX", text))
+		{
+			return false;
+		}
+		if (m_TBCouponDic == null)
+		{
+			m_TBCouponDic = new Dictionary<int, TBCoupon>();
+		}
+		m_TBCouponDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBCoupon tBCoupon = new TBCoupon();
+			tBCoupon.Idx = GetInt(array, "IDX");
+			tBCoupon.CouponCode = GetString(array, "CouponCode");
+			tBCoupon.CouponType = GetString(array, "CouponType");
+			string @string = GetString(array, "StartTime");
+			// StartTime must be at least twelve digits in yyyyMMddHHmm form, e.g. "202401150930"
+			// becomes 15 January 2024 at 09:30:00. Shorter or non-numeric text throws, and seconds
+			// are always 0.
+			tBCoupon.StartTime = new DateTime(int.Parse(@string.Substring(0, 4)), int.Parse(@string.Substring(4, 2)), int.Parse(@string.Substring(6, 2)), int.Parse(@string.Substring(8, 2)), int.Parse(@string.Substring(10, 2)), 0);
+			string string2 = GetString(array, "EndTime");
+			tBCoupon.EndTime = new DateTime(int.Parse(string2.Substring(0, 4)), int.Parse(string2.Substring(4, 2)), int.Parse(string2.Substring(6, 2)), int.Parse(string2.Substring(8, 2)), int.Parse(string2.Substring(10, 2)), 0);
+			tBCoupon.ItemType = GetString(array, "ItemType");
+			tBCoupon.ItemCode = GetString(array, "ItemCode");
+			tBCoupon.ItemValue = GetLong(array, "ItemValue");
+			tBCoupon.Caption = GetString(array, "Caption");
+			tBCoupon.CaptionOrder = GetInt(array, "CaptionOrder");
+			m_TBCouponDic.Add(tBCoupon.Idx, tBCoupon);
+		}
+		if (m_TBCouponDic != null && m_TBCouponDic.Count > 0)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	public TBCoupon GetCoupon(int idx)
+	{
+		if (m_TBCouponDic.ContainsKey(idx))
+		{
+			return m_TBCouponDic[idx];
+		}
+		string text = "TBCoupon";
+		MUtil.LogError("Table : Not Exit Key " + text);
+		return null;
+	}
+
+	/// <summary>
+	/// Matching on the code is exact and case-sensitive, and the first match wins if codes repeat.
+	/// </summary>
+	public TBCoupon GetCouponByCouponCode(string CouponCode)
+	{
+		if (m_TBCouponDic.Count > 0)
+		{
+			foreach (KeyValuePair<int, TBCoupon> item in m_TBCouponDic)
+			{
+				if (item.Value.CouponCode.Equals(CouponCode))
+				{
+					return item.Value;
+				}
+			}
+		}
+		MUtil.LogError("Table: Not Exist Key : " + CouponCode);
+		return null;
+	}
+
+	public List<TBCoupon> GetCouponList()
+	{
+		if (m_TBCouponDic != null && m_TBCouponDic.Count > 0)
+		{
+			List<TBCoupon> list = new List<TBCoupon>();
+			foreach (KeyValuePair<int, TBCoupon> item in m_TBCouponDic)
+			{
+				list.Add(item.Value);
+			}
+			return list;
+		}
+		string text = "TBCoupon List";
+		MUtil.LogError("Table: Not Exist Key : " + text);
+		return null;
+	}
+
+	private void LoadFestivalLevelTable()
+	{
+		if (!Analysis(GetTextAsset("Festival_Lv"), "IDX"))
+		{
+			return;
+		}
+		m_TBFestivalLevelDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBFestivalLevel tBFestivalLevel = new TBFestivalLevel();
+			tBFestivalLevel.Idx = GetInt(array, "IDX");
+			tBFestivalLevel.Exp = GetLong(array, "EXP");
+			tBFestivalLevel.RatioMin = GetInt(array, "Ratio_Min");
+			tBFestivalLevel.RatioMax = GetInt(array, "Ratio_Max");
+			tBFestivalLevel.TimeMin = GetFloat(array, "Time_Min");
+			tBFestivalLevel.TimeMax = GetFloat(array, "Time_Max");
+			tBFestivalLevel.ADResultCountMin = GetInt(array, "AD_ResultCount_Min");
+			tBFestivalLevel.ADResultCountMax = GetInt(array, "AD_ResultCount_Max");
+			m_TBFestivalLevelDic.Add(tBFestivalLevel.Idx, tBFestivalLevel);
+		}
+	}
+
+	public TBFestivalLevel GetFestivalLevel(int idx)
+	{
+		if (m_TBFestivalLevelDic.ContainsKey(idx))
+		{
+			return m_TBFestivalLevelDic[idx];
+		}
+		string text = "TBFestivalLevel";
+		MUtil.LogError("Table : Not Exit Key " + text);
+		return null;
+	}
+
+	public TBFestivalLevel GetMaxFestivalLevel()
+	{
+		int num = -1;
+		foreach (KeyValuePair<int, TBFestivalLevel> item in m_TBFestivalLevelDic)
+		{
+			if (item.Value.Idx > num)
+			{
+				num = item.Value.Idx;
+			}
+		}
+		return m_TBFestivalLevelDic[num];
+	}
+
+	public List<TBFestivalLevel> GetFestivalLevelList()
+	{
+		List<TBFestivalLevel> list = new List<TBFestivalLevel>();
+		if (m_TBFestivalLevelDic != null)
+		{
+			foreach (KeyValuePair<int, TBFestivalLevel> item in m_TBFestivalLevelDic)
+			{
+				list.Add(item.Value);
+			}
+		}
+		if (list.Count == 0)
+		{
+			MUtil.LogError("Table : Not Exit Key  TBFestivalLevelList");
+		}
+		return list;
+	}
+
+	private void LoadArdorShopVehicleTable()
+	{
+		if (!Analysis(GetTextAsset("ArdorShop_Vehicle"), "IDX"))
+		{
+			return;
+		}
+		m_TBArdorShopVehicleDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBArdorVehicle tBArdorVehicle = new TBArdorVehicle();
+			tBArdorVehicle.Idx = GetString(array, "IDX");
+			tBArdorVehicle.Type = GetString(array, "Type");
+			tBArdorVehicle.CityLevel = GetInt(array, "CityLevel");
+			tBArdorVehicle.Prefab = GetString(array, "Prefab");
+			tBArdorVehicle.BuyType = GetString(array, "BuyType");
+			tBArdorVehicle.BuyCost = GetLong(array, "BuyCost");
+			tBArdorVehicle.TapMargin = GetInt(array, "TapMargin");
+			tBArdorVehicle.TaxMargin = GetInt(array, "TaxMargin");
+			tBArdorVehicle.Speed = GetFloat(array, "Speed");
+			tBArdorVehicle.StanBy = GetFloat(array, "StandBy");
+			tBArdorVehicle.Icon = GetString(array, "Icon");
+			tBArdorVehicle.CityExp = GetLong(array, "CityExp");
+			tBArdorVehicle.NameCaption = GetString(array, "Name_Caption");
+			m_TBArdorShopVehicleDic.Add(tBArdorVehicle.Idx, tBArdorVehicle);
+		}
+	}
+
+	public TBArdorVehicle GetArdorShopVehicle(string idx)
+	{
+		if (m_TBArdorShopVehicleDic.ContainsKey(idx))
+		{
+			return m_TBArdorShopVehicleDic[idx];
+		}
+		string text = "TBArdorShopVehicle";
+		MUtil.LogError("Table : Not Exit Key " + text);
+		return null;
+	}
+
+	public List<TBArdorVehicle> GetArdorShopVehicleList()
+	{
+		List<TBArdorVehicle> list = new List<TBArdorVehicle>();
+		if (m_TBFestivalLevelDic != null)
+		{
+			foreach (KeyValuePair<string, TBArdorVehicle> item in m_TBArdorShopVehicleDic)
+			{
+				list.Add(item.Value);
+			}
+		}
+		if (list.Count == 0)
+		{
+			MUtil.LogError("Table : Not Exit Key  TBArdorShopVehicle");
+		}
+		return list;
+	}
+
+	public Dictionary<string, TBArdorVehicle> GetArdorVehicleDic()
+	{
+		if (m_TBFestivalLevelDic != null && m_TBArdorShopVehicleDic.Count > 0)
+		{
+			return m_TBArdorShopVehicleDic;
+		}
+		MUtil.LogError("Table : Not Exit Key  TBArdorShopVehicle");
+		return null;
+	}
+
+	private void LoadShopTable()
+	{
+		if (!Analysis(GetTextAsset("Shop"), "IDX"))
+		{
+			return;
+		}
+		m_TBShopDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBShop tBShop = new TBShop();
+			tBShop.Idx = GetString(array, "IDX");
+			tBShop.Item = GetString(array, "Item");
+			tBShop.CostType = GetString(array, "CostType");
+			// Only the KR price columns are read into Cost, Value, Min and Max, whatever the
+			// language.
+			tBShop.Cost = GetLong(array, "Cost_KR");
+			tBShop.Value = GetLong(array, "Value_KR");
+			tBShop.Min = GetLong(array, "Min_KR");
+			tBShop.Max = GetLong(array, "Max_KR");
+			m_TBShopDic.Add(tBShop.Idx, tBShop);
+		}
+	}
+
+	public TBShop GetShop(string idx)
+	{
+		if (m_TBShopDic.ContainsKey(idx))
+		{
+			return m_TBShopDic[idx];
+		}
+		string text = "TBRuby";
+		MUtil.LogError("Table : Not Exit Key " + text);
+		return null;
+	}
+
+	public List<TBShop> GetShopTableList()
+	{
+		List<TBShop> list = new List<TBShop>();
+		foreach (KeyValuePair<string, TBShop> item in m_TBShopDic)
+		{
+			if (item.Value != null)
+			{
+				list.Add(item.Value);
+			}
+		}
+		return list;
+	}
+
+	private void LoadMissionTable()
+	{
+		if (!Analysis(GetTextAsset("Mission"), "IDX"))
+		{
+			return;
+		}
+		m_TBMissionDic.Clear();
+		for (int i = 0; i < m_ParseLineList.Count; i++)
+		{
+			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			if (array[0] == string.Empty)
+			{
+				break;
+			}
+			TBMission tBMission = new TBMission();
+			tBMission.Idx = GetInt(array, "IDX");
+			tBMission.Type = GetString(array, "Type");
+			tBMission.Category = GetInt(array, "Category");
+			tBMission.Reward = GetString(array, "Reward");
+			tBMission.RewardValue = GetLong(array, "RewardValue");
+			tBMission.Effect = GetString(array, "Effect");
+			tBMission.EffetValue = GetLong(array, "EffectValue01");
+			tBMission.Icon = GetString(array, "Icon");
+			tBMission.TargetCaption = GetString(array, "TargetCaption");
+			tBMission.Discription = GetString(array, "Discription");
+			m_TBMissionDic.Add(tBMission.Idx, tBMission);
+		}
+	}
+
+	public TBMission GetMission(int idx)
+	{
+		if (m_TBMissionDic.ContainsKey(idx))
+		{
+			return m_TBMissionDic[idx];
+		}
+		string text = "TBMission";
+		MUtil.LogError("Table : Not Exit Key " + text);
+		return null;
+	}
+
+	/// <summary>
+	/// Collects the key of every mission in the category, returns it directly when there is exactly
+	/// one, and otherwise picks one at random through MUtil.RandomInt.
+	/// </summary>
+	public TBMission GetMissionForCategory(int category)
+	{
+		if (m_TBMissionDic.Count == 0)
+		{
+			string text = "TBMission";
+			MUtil.LogError("Table : Not Exit Key " + text);
+			return null;
+		}
+		List<int> list = new List<int>();
+		foreach (KeyValuePair<int, TBMission> item in m_TBMissionDic)
+		{
+			if (item.Value.Category == category)
+			{
+				list.Add(item.Key);
+			}
+		}
+		if (list.Count == 1)
+		{
+			return m_TBMissionDic[list[0]];
+		}
+		return m_TBMissionDic[list[MUtil.RandomInt(0, list.Count - 1)]];
+	}
+
+	public List<TBMission> GetMissionList()
+	{
+		List<TBMission> list = new List<TBMission>();
+		for (int i = 0; i < m_TBMissionDic.Count; i++)
+		{
+			list.Add(m_TBMissionDic[i]);
+		}
+		if (list.Count == 0)
+		{
+			string text = "TBMission";
+			MUtil.LogError("Table : Not Exit Key " + text);
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// Pairs a table name, used in parse error messages, with its raw, still-encrypted text.
+	/// </summary>
+	private struct TableFileInfo
+	{
+		public string m_FileName;
+
+		public string m_Data;
+
+		public TableFileInfo(string fileName, string data)
+		{
+			m_FileName = fileName;
+			m_Data = data;
+		}
+	}
+}
