@@ -1,0 +1,18 @@
+// Stand-in for the Unbiased Time asset: Now() is the device clock.
+using System;
+
+public class UnbiasedTime
+{
+	private static UnbiasedTime s_Instance;
+
+	public static UnbiasedTime Instance
+	{
+		get
+		{
+			if (s_Instance == null) s_Instance = new UnbiasedTime();
+			return s_Instance;
+		}
+	}
+
+	public DateTime Now() { return DateTime.Now; }
+}
