@@ -16,8 +16,12 @@ public class Building : MonoBehaviour
 		tr = transform;
 	}
 
+	/// <summary>
+	/// Takes the building's scale as its full-grown size.
+	/// </summary>
 	public void GetDefaultBlockSclae()
 	{
+		m_DefaultBlockScale = transform.localScale;
 	}
 
 	/// <summary>

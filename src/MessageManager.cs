@@ -23,7 +23,7 @@ public class MessageManager : SingletonMonoBehaviour<MessageManager>
         m_MessageList = new List<UIMessage>();
     }
 
-    void Awkae()
+    void Awake()
     {
         //화면이 바뀌어도 오브젝트가 삭제되지 않는다
         DontDestroyOnLoad(gameObject);

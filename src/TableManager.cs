@@ -106,6 +106,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 	{
 		m_LoadPatchData = true;
 		m_PatchData = bytes;
+		Load();
 		m_LoadPatchData = false;
 		m_PatchData = null;
 	}

@@ -493,7 +493,7 @@ public class UIManager : MonoBehaviour
     public void UpdateFestivalLevel()
     {
         int userFestivalLevel = GameManager.Instance.UserInfo.FestivalLevel;
-        int userFestivalExp = GameManager.Instance.UserInfo.FestivalEXP;
+        long userFestivalExp = GameManager.Instance.UserInfo.FestivalEXP;
 
         TBFestivalLevel levelFestivalLevel = TableManager.Instance.GetFestivalLevel(userFestivalLevel);
         m_UILabelFestivalLevel.text = levelFestivalLevel.Idx.ToString();
