@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-	private const float Frame = 1f / 60f;
+	public const float Frame = 1f / 60f;
 	private const string Usage = "commands: tap | click <path> | type <path> <text> | slide <path> <value> | pick <path> <item> | back | shake | wait <seconds> | pause | resume | quit | show";
 
 	/// <summary>
@@ -30,6 +30,7 @@ public static class Program
 			settings[args[i]] = args[i + 1];
 
 		Start(Path.Combine(baseDir, "Resources"), settings["--data"], settings["--coupons"]);
+		Engine.Step(Frame);
 
 		string line;
 		while (!Application.hasQuit && (line = Console.ReadLine()) != null)
@@ -40,7 +41,7 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Starts the game as the device would: a fresh engine, then the Intro scene.
+	/// Starts the game as the device would: a fresh engine, and the Intro scene loads on the next frame.
 	/// </summary>
 	public static void Start(string resources, string persistentData, string couponUrl)
 	{
@@ -51,7 +52,6 @@ public static class Program
 		Scenes.Register();
 		GameManager.Instance.CouponURL = couponUrl;
 		Application.LoadLevelAsync("Intro");
-		Engine.Step(Frame);
 	}
 
 	/// <summary>

@@ -125,6 +125,7 @@ namespace UnityEngine.Purchasing
 			public void RestoreTransactions(Action<bool> callback) { callback(false); }
 		}
 
+		/// <summary>Kept for the process, as the game keeps its store controller in a static field.</summary>
 		private static Store s_Store;
 
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
@@ -138,7 +139,5 @@ namespace UnityEngine.Purchasing
 		{
 			return s_Store.listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = s_Store.products.WithID(productId) });
 		}
-
-		internal static void Reset() { s_Store = null; }
 	}
 }

@@ -202,6 +202,5 @@ internal static class ServiceStandIns
 		Social.Reset();
 		SavedGames.folder = null;
 		SocialShare.shared.Clear();
-		UnityEngine.Purchasing.UnityPurchasing.Reset();
 	}
 }
