@@ -216,4 +216,291 @@ public class GameJobTests
 			Assert.Equal("35", Play.Label("UIManager/UIFestivalEffect/m_UserCurrentLevel/UILabelTime_Max"));
 		}
 	}
+
+	[Fact]
+	public void AutoTouch_SpendsAnItemToTapForItsTime_AndRepeatsWhileItemsLast()
+	{
+		using (Play p = new Play())
+		{
+			p.Playing().UntilRacing();
+			Assert.Equal(3, Play.User.AutoCount);
+			long gold = Play.User.TotalGold;
+			p.Run("click UIManager/m_AutoContinueToggle", "click UIManager/m_UIButtonAutoTouch", "wait 1");
+			Assert.Equal(2, Play.User.AutoCount);
+			Assert.False(Play.UI.m_UIButtonAutoTouch.isEnabled);
+			Assert.True(Play.User.TotalGold > gold);
+
+			p.Wait(10);
+			Assert.Equal(1, Play.User.AutoCount);
+			p.Run("click UIManager/m_AutoContinueToggle", "wait 10");
+			Assert.Equal(1, Play.User.AutoCount);
+			Assert.True(Play.UI.m_UIButtonAutoTouch.isEnabled);
+		}
+	}
+
+	[Fact]
+	public void Ruin_AfterShakes_ShowsTheFailScreen_AndClosingItRestartsTheCity()
+	{
+		using (Play p = new Play(save => { save.CityLevel = 2; save.LoginCount = 1; save.TotalGold = 900; }))
+		{
+			p.ToGame().Run("back");
+			Play.Calm();
+			TableManager.Instance.GetEvent("E03").Probability = 1f;
+			p.Run("shake", "shake", "shake", "shake", "wait 1");
+			Assert.Equal("An earthquake struck", Play.Label("UIManager/UIImageMessage/m_UILabelAnimText"));
+			Assert.Equal("2", Play.Label("UIManager/UIImageMessage/m_UILabelCityLevelCount"));
+			Assert.Equal(2, Play.User.RevivalPoint);
+			Assert.Equal(1, Play.User.CityLevel);
+			Assert.Equal(0, Play.User.TotalGold);
+			Assert.Equal(new long[] { 3 }, Social.scores);
+			Assert.True(Play.User.Acheivement.ContainsKey("earthquake"));
+			Assert.True(File.Exists(Path.Combine(p.Data, Play.Game.ScreenShotFileName)));
+
+			p.Run("wait 3", "click UIManager/UIImageMessage/m_CloseButton", "wait 4.5");
+			Assert.Equal(0.25f, Play.User.EventProgress["E03"]);
+			Assert.Equal("1", Play.Label("UIManager/m_UILabelCityLevel"));
+			p.Wait(1);
+			Assert.Equal("Let us rise again!", Play.Label("UIManager/m_UILabelSimpleMessage"));
+		}
+	}
+
+	[Fact]
+	public void RevivalScreen_SpendsAPointOnABoost_AndRefusesWithoutPoints()
+	{
+		using (Play p = new Play(save => { save.RevivalPoint = 1; save.LoginCount = 1; }))
+		{
+			p.ToGame().Run("back", "click UIManager/m_UIButtonResurrection");
+			Assert.Equal("1", Play.Label("UIManager/UIResurrection/m_PointValue"));
+			p.Run("click UIManager/UIResurrection/m_RivivalUpTap");
+			Assert.Equal(2, Play.User.RevivalTapBoosterLevel);
+			Assert.Equal(0.05f, Play.Game.AdjustMent.RevivalTapBoost, 3);
+			Assert.Equal("01", Play.Label("UIManager/UIResurrection/m_RivivalUpTap/UILabelCurrentPoint"));
+			Assert.Equal("5.00", Play.Label("UIManager/UIResurrection/m_RivivalUpTap/UILabelPercent"));
+
+			p.Run("click UIManager/UIResurrection/m_RivivalUpTax");
+			Assert.Equal("Not enough points.", Play.Label("UIManager/UITextMessage/m_UILabelText"));
+			Assert.Equal(1, Play.User.RevivalTaxBoosterLevel);
+		}
+	}
+
+	[Fact]
+	public void DailyMissions_ListFive_AndACompletedOnePaysOnOk()
+	{
+		using (Play p = new Play())
+		{
+			p.Playing();
+			p.Run("click UIManager/m_UIButtonMission");
+			Assert.Equal("5", Play.Label("UIManager/UIMission/m_UILabelTargetCount"));
+			Assert.Equal("0", Play.Label("UIManager/UIMission/m_UILabelSucessCount"));
+			Assert.Equal("Tap 20 times", Play.Label("UIManager/UIMission/m_MissionGrid/UIButtonMission(Clone)/UILabelEffect"));
+
+			p.Run("back").UntilRacing();
+			Play.User.MissionEffectList[0] = 19;
+			p.Run("tap");
+			Assert.Equal("[ffe400]Ruby 5[-]", Play.Label("UIManager/UITextMessage/m_UILabelSubText"));
+			p.Run("click UIManager/UITextMessage/m_OKButton");
+			Assert.Equal(5, Play.User.Ruby);
+			Assert.Equal("5", Play.Label("UIManager/m_UILabelUserRubyPoint"));
+			p.Run("click UIManager/m_UIButtonMission");
+			Assert.Equal("1", Play.Label("UIManager/UIMission/m_UILabelSucessCount"));
+			Assert.Equal("Complete", Play.Label("UIManager/UIMission/m_MissionGrid/UIButtonMission(Clone)/UILabelComplete"));
+		}
+	}
+
+	[Fact]
+	public void SecretaryNotices_CycleByOrder_AndAnUpgradeForcesItsCaption()
+	{
+		using (Play p = new Play())
+		{
+			p.Playing();
+			System.Collections.Generic.List<string> seen = new System.Collections.Generic.List<string>();
+			for (int i = 0; i < 24; i++)
+			{
+				string text = Play.Label("UIManager/m_UILabelSimpleMessage");
+				if (text != null && text != string.Empty && (seen.Count == 0 || seen[seen.Count - 1] != text))
+					seen.Add(text);
+				p.Wait(1);
+			}
+			Assert.Equal("Tap the city to gather gold.", seen[0]);
+			Assert.Contains(seen[1], new[] { "Racing vehicles add gold.", "Let us work hard today!" });
+			Assert.Equal("Invest to grow the city.", seen[2]);
+
+			Play.Calm();
+			Play.User.TotalGold = 1000;
+			p.Run("click UIManager/m_UIButtonUpgrade", "click UIManager/UIUpgrade/m_TapBoostUpgradeButton", "click UIManager/UIUpgrade/m_CloseButton", "wait 0.6");
+			Assert.Equal("Taps got stronger!", Play.Label("UIManager/m_UILabelSimpleMessage"));
+		}
+	}
+
+	[Fact]
+	public void GameTips_TurnPagesForwardAndBack_AndClose()
+	{
+		using (Play p = new Play())
+		{
+			p.Playing();
+			p.Run("click UIManager/m_UIButtonGameTip");
+			Assert.Equal("Tap the city to earn gold.", Play.Label("UIManager/UIGameTip/010/m_GameTip010_Text01"));
+			Assert.False(Play.Shown("UIManager/UIGameTip/000"));
+			p.Run("click UIManager/UIGameTip/010/Next_Button");
+			Assert.True(Play.Shown("UIManager/UIGameTip/020"));
+			Assert.False(Play.Shown("UIManager/UIGameTip/010"));
+			p.Run("click UIManager/UIGameTip/020/Previous_Button");
+			Assert.True(Play.Shown("UIManager/UIGameTip/010"));
+			p.Run("click UIManager/UIGameTip/m_CloseButton");
+			Assert.False(Play.Shown("UIManager/UIGameTip"));
+		}
+	}
+
+	[Fact]
+	public void Options_SetTheVolume_ChangeTheLanguage_AndSaveAndLoadInTheCloud()
+	{
+		using (Play p = new Play())
+		{
+			p.Playing();
+			p.Run("click UIManager/m_UIButtonOption", "slide UIManager/UIOption/m_UISliderVolue 0");
+			Assert.True(Play.Shown("UIManager/UIOption/m_UISoundOff"));
+			Assert.False(Play.Shown("UIManager/UIOption/m_UISoundOn"));
+			Assert.Equal(0f, PlayerPrefs.GetFloat("config_sound_effect", 1f));
+
+			p.Run("click UIManager/UIOption/m_UIButtonCloudSave", "click UIManager/UITextMessage/m_OKButton", "wait 2");
+			Assert.Equal("Saved.", Play.Label("UIManager/UITextMessage/m_UILabelText"));
+			Play.User.TotalGold = 7;
+			p.Run("back", "click UIManager/UIOption/m_UIButtonCloudLoad", "click UIManager/UITextMessage/m_OKButton", "wait 4.5");
+			Assert.Equal(500, Play.User.TotalGold);
+
+			p.Run("click UIManager/m_UIButtonOption", "pick UIManager/UIOption/m_LanguageList 日本語");
+			Assert.Equal("日本語に変更しますか?ゲームが再起動します。", Play.Label("UIManager/UITextMessage/m_UILabelText"));
+			p.Run("click UIManager/UITextMessage/m_OKButton", "wait 4.5");
+			Assert.Equal("JP", Play.User.Language);
+			Assert.Equal("投資", Play.Label("UIManager/m_UIButtonUpgrade/UILabelButtonName"));
+		}
+	}
+
+	[Fact]
+	public void Coupons_AutoOnesApplyAtLogin_AndAnInputOnePaysOnce()
+	{
+		using (Play p = new Play())
+		{
+			p.ToGame().Run("back", "wait 1.5");
+			Assert.Equal("Gold : 500\nAuto : 3", Play.Label("UIManager/UITextMessage/m_UILabelSubText"));
+			Assert.Equal(500, Play.User.TotalGold);
+			Assert.Equal(3, Play.User.AutoCount);
+			Assert.True(Play.User.CouponUseage["WELCOME"]);
+
+			p.Run("back", "click UIManager/m_UIButtonOption", "type UIManager/UIOption/m_UILabelCoupon GOLD1000", "click UIManager/UIOption/m_UIButtonInputCoupon");
+			Assert.Equal("Gold : 1000", Play.Label("UIManager/UITextMessage/m_UILabelSubText"));
+			Assert.Equal(1500, Play.User.TotalGold);
+			p.Run("back", "click UIManager/UIOption/m_UIButtonInputCoupon");
+			Assert.Equal("This coupon was already used.", Play.Label("UIManager/UITextMessage/m_UILabelText"));
+			Assert.Equal(1500, Play.User.TotalGold);
+		}
+	}
+
+	[Fact]
+	public void Achievements_PendingOnesAreReportedAndMarked_AndTheButtonsOpenTheBoards()
+	{
+		using (Play p = new Play())
+		{
+			p.Playing();
+			Play.Controller.MakeAcheivement("newSecreitary");
+			Assert.False(Play.User.Acheivement["newSecreitary"]);
+			p.Wait(7.5f);
+			Assert.True(Play.User.Acheivement["newSecreitary"]);
+			Assert.Contains("newSecreitary", Social.achievements);
+
+			p.Run("click UIManager/m_UIButtonAcheivement", "click UIManager/m_UIButtonLeaderBoard");
+			Assert.Equal(new[] { "achievements", "leaderboard" }, Social.shownBoards);
+		}
+	}
+
+	[Fact]
+	public void Share_FromTheFailScreen_CountsTries_AndTheThirdGivesAutoItems()
+	{
+		using (Play p = new Play(save => { save.LoginCount = 1; save.TryTwitterCount = 2; }))
+		{
+			p.ToGame().Run("back");
+			long autoCount = Play.User.AutoCount;
+			Play.UI.PopImageMessage();
+			p.Run("wait 0.5", "click UIManager/UIImageMessage/m_TwitterButtonParent/m_UIButtonTwitter");
+			Assert.Equal(3, Play.User.TryTwitterCount);
+			Assert.Equal(autoCount + 5, Play.User.AutoCount);
+			Assert.Equal("Bluebird reward: Auto x5", Play.Label("UIManager/UITextMessage/m_UILabelText"));
+			Assert.True(Play.User.Acheivement.ContainsKey("catchbluebirds1"));
+			Assert.Equal(new[] { Path.Combine(p.Data, Play.Game.ScreenShotFileName).Replace('\\', '/') }, SocialShare.shared.Select(s => s.Replace('\\', '/')));
+			Assert.False(Play.Shown("UIManager/UIImageMessage/m_TwitterButtonParent"));
+		}
+	}
+
+	[Fact]
+	public void RubyStore_AnswersUnpaid_AndOnlyAPaidPurchaseAddsRuby()
+	{
+		using (Play p = new Play())
+		{
+			p.Playing();
+			p.Run("click UIManager/m_UIButtonArdor", "click UIManager/UIArdor/ruby_100");
+			Assert.Equal(0, Play.User.Ruby);
+			UnityEngine.Purchasing.UnityPurchasing.CompletePurchaseAsPaid("ruby_100");
+			Assert.Equal(100, Play.User.Ruby);
+			Assert.Equal("100", Play.Label("UIManager/m_UILabelUserRubyPoint"));
+		}
+	}
+
+	[Fact]
+	public void Saving_OnPauseAndOnQuit_AndTheNextStartLoadsIt()
+	{
+		using (Play p = new Play())
+		{
+			p.Playing();
+			Play.User.TotalGold = 4321;
+			p.Run("pause");
+			Assert.Contains("\"TotalGold\":4321", File.ReadAllText(Path.Combine(p.Data, "UserInfo.json")));
+			p.Run("resume");
+			Play.User.TotalGold = 5555;
+			p.Run("quit");
+			Assert.True(Application.hasQuit);
+
+			p.Start();
+			p.ToGame();
+			Assert.Equal("5555", Play.Label("UIManager/m_UILabelTotalGold"));
+			Assert.Equal(2, Play.User.LoginCount);
+		}
+	}
+
+	[Fact]
+	public void BackKey_ClosesTheTopPopup_ElseAsksToExit()
+	{
+		using (Play p = new Play())
+		{
+			p.Playing();
+			p.Run("click UIManager/m_UIButtonUpgrade", "back");
+			Assert.False(Play.Shown("UIManager/UIUpgrade"));
+			p.Run("back");
+			Assert.Equal("Quit the game?", Play.Label("UIManager/UITextMessage/m_UILabelText"));
+			p.Run("click UIManager/UITextMessage/m_OKButton", "wait 1.1");
+			Assert.True(Application.hasQuit);
+		}
+	}
+
+	[Fact]
+	public void Sound_PlaysTheScreensBgm_PausesAndResumes_AndMuteSilencesAll()
+	{
+		using (Play p = new Play())
+		{
+			p.Playing();
+			p.Run("click UIManager/m_UIButtonUpgrade");
+			Assert.Equal("UpgradeBGM", Play.Bgm.clip.name);
+			p.Run("click UIManager/UIUpgrade/m_CloseButton", "click UIManager/m_UIButtonResurrection");
+			Assert.Equal("PointBGM", Play.Bgm.clip.name);
+			p.Run("back", "pause");
+			Assert.False(Play.Bgm.isPlaying);
+			p.Run("resume");
+			Assert.True(Play.Bgm.isPlaying);
+			Assert.Equal("GameBGM", Play.Bgm.clip.name);
+
+			Play.Game.gameObject.AddComponent<MuteAudio>().m_Mute = true;
+			p.Wait(0.1f);
+			Assert.Equal(0f, Play.Bgm.volume);
+			Assert.Equal(0f, PlayerPrefs.GetFloat("config_sound_bgm", 1f));
+		}
+	}
 }

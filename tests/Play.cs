@@ -48,7 +48,7 @@ public class Play : IDisposable
 	public Play Wait(float seconds) { return Run("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 
 	/// <summary>The intro plays out, and a tap loads the Game scene.</summary>
-	public Play ToGame() { return Run("wait 9", "tap", "wait 2"); }
+	public Play ToGame() { return Run("wait 9", "tap", "wait 3"); }
 
 	/// <summary>A first launch played past the tips and the welcome coupons' message.</summary>
 	public Play Playing() { return ToGame().Run("back", "wait 1.5", "back"); }
@@ -79,9 +79,12 @@ public class Play : IDisposable
 
 	public static bool Shown(string path) { return Program.Find(path) != null; }
 
+	/// <summary>Every test also fails on an exception the game logged on the way.</summary>
 	public void Dispose()
 	{
+		System.Collections.Generic.List<Exception> thrown = new System.Collections.Generic.List<Exception>(Debug.exceptions);
 		Engine.Reset();
 		Directory.Delete(Data, true);
+		Assert.Empty(thrown);
 	}
 }
