@@ -12,17 +12,15 @@ public class GameJobTests
 	[Fact]
 	public void Intro_TakesTheSystemLanguage_ThenATapLoadsTheGameBehindTheLoadingScreen()
 	{
-		using (Play p = new Play())
+		using (Play p = new Play(null, () => Application.systemLanguage = SystemLanguage.Japanese))
 		{
-			Application.systemLanguage = SystemLanguage.Japanese;
-			p.Wait(1);
 			Assert.Equal("JP", TableManager.Instance.Language);
 			Assert.True(Play.Shown("Intro/m_Title_JP"));
 			Assert.False(Play.Shown("Intro/m_Title_US"));
 			Assert.Equal(110, Engine.Has<UIFont>(Program.Find("Intro/m_FontNamu")).defaultSize);
 			Assert.Null(Play.Label("Intro/m_UILabelStartToTouch"));
 
-			p.Wait(8);
+			p.Wait(9);
 			Assert.Equal("タッチしてスタート", Play.Label("Intro/m_UILabelStartToTouch"));
 			p.Run("tap", "wait 0.5");
 			Assert.Equal("ロード中...", Play.Label("UILoadingImage(Clone)/UILabelLoading"));
@@ -98,7 +96,6 @@ public class GameJobTests
 		using (Play p = new Play())
 		{
 			p.Playing();
-			Play.Calm();
 			Play.User.TotalGold = 1000;
 			Play.User.EXP = 10;
 			Play.Game.AdjustMent.RevivalCityCostSale = 0.2f;
@@ -244,7 +241,6 @@ public class GameJobTests
 		using (Play p = new Play(save => { save.CityLevel = 2; save.LoginCount = 1; save.TotalGold = 900; }))
 		{
 			p.ToGame().Run("back");
-			Play.Calm();
 			TableManager.Instance.GetEvent("E03").Probability = 1f;
 			p.Run("shake", "shake", "shake", "shake", "wait 1");
 			Assert.Equal("An earthquake struck", Play.Label("UIManager/UIImageMessage/m_UILabelAnimText"));
@@ -325,7 +321,6 @@ public class GameJobTests
 			Assert.Contains(seen[1], new[] { "Racing vehicles add gold.", "Let us work hard today!" });
 			Assert.Equal("Invest to grow the city.", seen[2]);
 
-			Play.Calm();
 			Play.User.TotalGold = 1000;
 			p.Run("click UIManager/m_UIButtonUpgrade", "click UIManager/UIUpgrade/m_TapBoostUpgradeButton", "click UIManager/UIUpgrade/m_CloseButton", "wait 0.6");
 			Assert.Equal("Taps got stronger!", Play.Label("UIManager/m_UILabelSimpleMessage"));

@@ -15,7 +15,8 @@ public class Play : IDisposable
 {
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "city-test-" + Guid.NewGuid().ToString("N"));
 
-	public Play(Action<UserInfo> save = null)
+	/// <summary>device sets the device (language, screen) before the first frame.</summary>
+	public Play(Action<UserInfo> save = null, Action device = null)
 	{
 		Directory.CreateDirectory(Data);
 		if (save != null)
@@ -24,7 +25,7 @@ public class Play : IDisposable
 			save(info);
 			File.WriteAllText(Path.Combine(Data, "UserInfo.json"), JsonConvert.SerializeObject(info));
 		}
-		Start();
+		Start(device);
 	}
 
 	public static GameManager Game { get { return GameManager.Instance; } }
@@ -32,10 +33,13 @@ public class Play : IDisposable
 	public static GameController Controller { get { return GameManager.Instance.GameController; } }
 	public static UIManager UI { get { return GameManager.Instance.UIManager; } }
 
-	public void Start()
+	public void Start(Action device = null)
 	{
 		Program.Start(Path.Combine(AppContext.BaseDirectory, "Resources"), Data, new Uri(Path.Combine(AppContext.BaseDirectory, "Coupon.txt")).AbsoluteUri);
 		UnityEngine.Random.InitState(7);
+		if (device != null)
+			device();
+		Engine.Step(Program.Frame);
 	}
 
 	public Play Run(params string[] commands)
@@ -47,8 +51,30 @@ public class Play : IDisposable
 
 	public Play Wait(float seconds) { return Run("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 
-	/// <summary>The intro plays out, and a tap loads the Game scene.</summary>
-	public Play ToGame() { return Run("wait 9", "tap", "wait 3"); }
+	/// <summary>
+	/// The intro plays out, and a tap loads the Game scene. The event table is calmed during the
+	/// intro, and atIntro may then set what the login checks will meet.
+	/// </summary>
+	public Play ToGame(Action atIntro = null)
+	{
+		Run("wait 9");
+		Calm();
+		if (atIntro != null)
+			atIntro();
+		return Run("tap", "wait 3");
+	}
+
+	/// <summary>A save of a player who played today: no tips, coupons and missions already taken.</summary>
+	public static void Returning(UserInfo save)
+	{
+		save.LoginCount = 1;
+		save.LastLogoutTime = DateTime.Now;
+		save.CouponUseage["WELCOME"] = save.CouponUseage["WELCOMEAUTO"] = true;
+		save.MissionGivenDay = UnbiasedTime.Instance.Now().Day;
+		save.MissionList = new System.Collections.Generic.List<int> { 1, 2, 4, 6, 8 };
+		save.MissionCompleteList = new System.Collections.Generic.List<bool> { false, false, false, false, false };
+		save.MissionEffectList = new System.Collections.Generic.List<long> { 0, save.CityLevel, 0, 0, 0 };
+	}
 
 	/// <summary>A first launch played past the tips and the welcome coupons' message.</summary>
 	public Play Playing() { return ToGame().Run("back", "wait 1.5", "back"); }
