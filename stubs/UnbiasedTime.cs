@@ -1,4 +1,5 @@
-// Stand-in for the Unbiased Time asset: Now() is the device clock.
+// Stand-in for the Unbiased Time asset: Now() is the device clock, which runs with the frames the
+// engine plays (the wall clock when the engine started, plus the frames' time since).
 using System;
 
 public class UnbiasedTime
@@ -14,5 +15,5 @@ public class UnbiasedTime
 		}
 	}
 
-	public DateTime Now() { return DateTime.Now; }
+	public DateTime Now() { return UnityEngine.Time.clock; }
 }

@@ -15,10 +15,15 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static int frameCount { get; private set; }
+		/// <summary>The device clock: the wall clock when the engine started, plus the frames run since.</summary>
+		internal static DateTime clock { get { return s_Start.AddSeconds(s_Elapsed); } }
+		private static DateTime s_Start = DateTime.Now;
+		private static double s_Elapsed;
 
 		internal static void Advance(float dt)
 		{
 			frameCount++;
+			s_Elapsed += dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 		}
@@ -29,6 +34,8 @@ namespace UnityEngine
 			deltaTime = 0f;
 			time = 0f;
 			frameCount = 0;
+			s_Start = DateTime.Now;
+			s_Elapsed = 0;
 		}
 	}
 
