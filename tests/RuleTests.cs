@@ -276,4 +276,44 @@ public class RuleTests
 			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "UserInfo.json")));
 		}
 	}
+
+	[Fact]
+	public void Tables_EachLoadsFromResourcesWithItsRows()
+	{
+		using (Play p = new Play())
+		{
+			TableManager t = TableManager.Instance;
+			Assert.Equal(2450, t.GetCityLevel(7).Cost);
+			Assert.Equal("Train", t.GetPRLevel(3).Type);
+			Assert.Equal(0.1f, t.GetTapBoosterLevel(2).Booster, 3);
+			Assert.Equal(800, t.GetTaxBoosterLevel(2).Cost);
+			Assert.Equal(14, t.GetTimeResult(2).Time);
+			Assert.Equal("Gyro", t.GetEvent("E03").Effect);
+			Assert.Equal("터치하여 시작", t.GetCaption("Intro_StartToTouch", "KR"));
+			Assert.Equal(0.1f, t.GetRevivalByType("TimeResult", 2).Value, 3);
+			Assert.Equal("5", t.GetBasic("Auto_ClickPerSecond"));
+			Assert.Equal("Npc02", t.GetNPCCaption("N04").NPC);
+			Assert.Equal(8, t.GetFestivalLevel(5).RatioMax);
+			Assert.Equal("Train", t.GetArdorShopVehicle("A02").Type);
+			Assert.Equal(100, t.GetShop("ruby_100").Value);
+			Assert.Equal("FundingCount", t.GetMission(4).Effect);
+		}
+	}
+
+	[Fact]
+	public void RewardedAd_FallsBackToVungle_ThenToTheLimitMessage()
+	{
+		using (Play p = new Play(s => Play.Returning(s), () => Engine.RegisterScene("Intro", Scenes.Game)))
+		{
+			p.Wait(1);
+			p.Run("click UIManager/m_UIButtonFestival", "click UIManager/UIFestival/m_Adview");
+			Assert.Equal("No ad is available right now.", Play.Label("UIManager/UITextMessage/m_UILabelText"));
+			Assert.Equal(0, Play.User.FestivalPoint);
+
+			Vungle.init("app");
+			p.Run("back", "click UIManager/UIFestival/m_Adview");
+			Assert.InRange(Play.User.FestivalPoint, 1, 2);
+			Assert.Equal(1f, Time.timeScale);
+		}
+	}
 }
