@@ -48,6 +48,7 @@ public class PartJobTests
 		using (Play p = new Play())
 		{
 			MessageManager messages = MessageManager.Instance;
+			Assert.Equal(2, messages.transform.childCount);
 			UIMessage first = messages.PopOn("", "one");
 			UIMessage second = messages.PopOn("Title", "two", null, true);
 			Assert.NotSame(first, second);

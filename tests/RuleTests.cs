@@ -316,4 +316,29 @@ public class RuleTests
 			Assert.Equal(1f, Time.timeScale);
 		}
 	}
+
+	[Fact]
+	public void CityLevelUp_AtThirtyAsksOnceForAReviewThatPays_AndMarksItsAchievements()
+	{
+		using (Play p = new Play(s => { Play.Returning(s); s.CityLevel = 29; s.PRLevel = 19; s.EXP = 1000; s.TotalGold = 1000000; }))
+		{
+			p.ToGame();
+			p.Run("click UIManager/m_UIButtonUpgrade", "click UIManager/UIUpgrade/m_CityLevelUpgradeButton");
+			Assert.Equal(30, Play.User.CityLevel);
+			Assert.True(Play.User.ReviewEvent);
+			Assert.False(Play.User.Acheivement["newSubwayStation"]);
+			Assert.Equal("Would you leave a review?", Play.Label("UIManager/UITextMessage/m_UILabelText"));
+			long ardor = Play.User.PassionPoint;
+
+			p.Run("click UIManager/UITextMessage/m_OKButton", "wait 2.1");
+			Assert.Single(Application.openedURLs);
+			Assert.Equal("Review reward: Ardor 20", Play.Label("UIManager/UITextMessage/m_UILabelText"));
+			p.Run("click UIManager/UITextMessage/m_OKButton");
+			Assert.Equal(ardor + 20, Play.User.PassionPoint);
+
+			Play.User.CityLevel = 29;
+			p.Run("click UIManager/UIUpgrade/m_CityLevelUpgradeButton");
+			Assert.False(Play.Shown("UIManager/UITextMessage"));
+		}
+	}
 }
