@@ -36,8 +36,6 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return base.GetHashCode(); }
 
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-
 		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
@@ -62,8 +60,6 @@ namespace UnityEngine
 		internal bool m_KeepOnLoad;
 		public int layer;
 		public bool isStatic;
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
@@ -216,13 +212,13 @@ namespace UnityEngine
 
 		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
-		public Vector3 TransformPoint(Vector3 point)
+		internal Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 p = m_LocalRotation * Vector3.Scale(m_LocalScale, point) + m_LocalPosition;
 			return m_Parent == null ? p : m_Parent.TransformPoint(p);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 point)
+		internal Vector3 InverseTransformPoint(Vector3 point)
 		{
 			if (m_Parent != null) point = m_Parent.InverseTransformPoint(point);
 			Vector3 p = Quaternion.Inverse(m_LocalRotation) * (point - m_LocalPosition);
@@ -232,7 +228,7 @@ namespace UnityEngine
 		private static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		/// <summary>With worldPositionStays the world position, rotation and scale are kept.</summary>
-		public void SetParent(Transform value, bool worldPositionStays = true)
+		internal void SetParent(Transform value, bool worldPositionStays = true)
 		{
 			if (value == null) value = null; // a destroyed parent counts as none
 			bool wasActive = gameObject.activeInHierarchy;
@@ -251,8 +247,6 @@ namespace UnityEngine
 			}
 			Engine.ActivityChanged(gameObject, wasActive);
 		}
-
-		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 
 		public int childCount { get { return m_Children.Count; } }
 

@@ -157,8 +157,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		/// <summary>Where log lines go; null keeps them quiet.</summary>
-		public static TextWriter output;
+		/// <summary>Errors and exceptions are kept; plain log lines are dropped.</summary>
 		public static readonly List<string> errors = new List<string>();
 		public static readonly List<Exception> exceptions = new List<Exception>();
 
@@ -170,13 +169,11 @@ namespace UnityEngine
 
 		public static void Log(object message)
 		{
-			if (output != null) output.WriteLine(message);
 		}
 
 		public static void LogError(object message)
 		{
 			errors.Add(Convert.ToString(message));
-			Log("Error: " + message);
 		}
 
 		public static void LogException(Exception exception)
