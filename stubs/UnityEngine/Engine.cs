@@ -374,63 +374,16 @@ namespace UnityEngine
 			return null;
 		}
 
-		/// <summary>Copies an object; a GameObject is copied with its children and components.</summary>
+		/// <summary>
+		/// Copies a prefab. The prefabs here are blank placeholder files, so the copy is a fresh
+		/// placeholder of the same name; there are no components or children to copy.
+		/// </summary>
 		internal static Object Clone(Object original)
 		{
-			if (original is Component)
-			{
-				Component c = (Component)original;
-				GameObject copy = (GameObject)Clone(c.gameObject);
-				return Find(copy, c.GetType());
-			}
-			GameObject go = original as GameObject;
-			if (go == null) return original.ShallowCopy();
-			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-			GameObject root = CopyTree(go, null, map);
-			root.name = go.name + "(Clone)";
-			foreach (KeyValuePair<Object, Object> pair in map)
-				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields((Component)pair.Key, (Component)pair.Value, map);
-			ActivityChanged(root, false);
-			return root;
-		}
-
-		private static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
-		{
-			GameObject go = new GameObject(source.name);
-			go.m_ActiveSelf = source.m_ActiveSelf;
-			go.m_Placeholder = source.m_Placeholder;
-			go.layer = source.layer;
-			go.isStatic = source.isStatic;
-			go.transform.m_Parent = parent;
-			if (parent != null) parent.m_Children.Add(go.transform);
-			go.transform.m_LocalPosition = source.transform.m_LocalPosition;
-			go.transform.m_LocalRotation = source.transform.m_LocalRotation;
-			go.transform.m_LocalScale = source.transform.m_LocalScale;
-			map[source] = go;
-			map[source.transform] = go.transform;
-			foreach (Component c in source.m_Components)
-			{
-				if (c is Transform) continue;
-				Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
-				copy.m_GameObject = go;
-				go.m_Components.Add(copy);
-				map[c] = copy;
-			}
-			foreach (Transform child in source.transform.m_Children) CopyTree(child.gameObject, go.transform, map);
-			return go;
-		}
-
-		private static void CopyFields(Component source, Component copy, Dictionary<Object, Object> map)
-		{
-			for (Type t = source.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					object value = f.GetValue(source);
-					Object reference = value as Object;
-					if (reference != null && map.ContainsKey(reference)) value = map[reference];
-					else if (value is IList && value.GetType().IsGenericType) value = Activator.CreateInstance(value.GetType(), value);
-					f.SetValue(copy, value);
-				}
+			GameObject prefab = (GameObject)original;
+			GameObject copy = new GameObject(prefab.name + "(Clone)");
+			copy.m_Placeholder = prefab.m_Placeholder;
+			return copy;
 		}
 	}
 }

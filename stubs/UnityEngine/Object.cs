@@ -36,8 +36,6 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return base.GetHashCode(); }
 
-		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
-
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
 
 		public static Object Instantiate(Object original) { return Engine.Clone(original); }
