@@ -109,6 +109,9 @@ public class RuleTests
 		{
 			p.ToGame();
 			TableManager.Instance.GetEvent("E05").Probability = 1f;
+			Play.User.EventProgress["E05"] = 1f;
+			Assert.False(Play.Controller.finalCheck());
+			Play.User.EventProgress["E05"] = 0f;
 			p.Run("click UIManager/m_UIButtonUpgrade", "click UIManager/UIUpgrade/m_CityLevelUpgradeButton", "wait 0.5");
 			Assert.Equal("The city reached its limit", Play.Label("UIManager/UIImageMessage/m_UILabelAnimText"));
 			Assert.Equal("41", Play.Label("UIManager/UIImageMessage/m_UILabelCityLevelCount"));
