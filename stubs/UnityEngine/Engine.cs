@@ -37,8 +37,9 @@ namespace UnityEngine
 		public static void Step(float deltaTime)
 		{
 			Time.Advance(deltaTime);
-			foreach (Action action in s_Later.ToArray()) action();
-			s_Later.RemoveRange(0, s_Later.Count);
+			Action[] answers = s_Later.ToArray();
+			s_Later.RemoveRange(0, answers.Length);
+			foreach (Action action in answers) action();
 			RunStarts();
 			Physics.CheckTriggers();
 			foreach (MonoBehaviour b in Behaviours())
