@@ -441,22 +441,27 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void Saving_OnPauseAndOnQuit_AndTheNextStartLoadsIt()
+	public void Saving_DelayedAutomaticOnPauseAndOnQuit_AndTheNextStartLoadsIt()
 	{
 		using (Play p = new Play())
 		{
-			p.Playing();
-			Play.User.TotalGold = 4321;
-			p.Run("pause");
-			Assert.Contains("\"TotalGold\":4321", File.ReadAllText(Path.Combine(p.Data, "UserInfo.json")));
-			p.Run("resume");
+			string save = Path.Combine(p.Data, "UserInfo.json");
+			p.Playing().Wait(2.1f);
+			Assert.Contains("\"TotalGold\":500", File.ReadAllText(save));
+			Play.User.Ruby = 4321;
+			p.Wait(60);
+			Assert.Contains("\"Ruby\":4321", File.ReadAllText(save));
 			Play.User.TotalGold = 5555;
+			p.Run("pause");
+			Assert.Contains("\"TotalGold\":5555", File.ReadAllText(save));
+			p.Run("resume");
+			Play.User.TotalGold = 6666;
 			p.Run("quit");
 			Assert.True(Application.hasQuit);
 
 			p.Start();
 			p.ToGame();
-			Assert.Equal("5555", Play.Label("UIManager/m_UILabelTotalGold"));
+			Assert.Equal("6666", Play.Label("UIManager/m_UILabelTotalGold"));
 			Assert.Equal(2, Play.User.LoginCount);
 		}
 	}
