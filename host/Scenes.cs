@@ -9,8 +9,8 @@ using UnityEngine;
 /// </summary>
 public static class Scenes
 {
-	public const int CameraPoints = 3;
-	public const int LanesPerType = 6;
+	private const int CameraPoints = 3;
+	private const int LanesPerType = 6;
 
 	public static void Register()
 	{
