@@ -16,6 +16,9 @@ public static class Scenes
 	{
 		Engine.RegisterScene("Intro", Intro);
 		Engine.RegisterScene("Game", Game);
+		// The message popup's root carries UIMessage and is its message box, the object that
+		// MessageManager hands back to the pool.
+		Engine.RegisterPrefab("UI/UIMessage", go => go.AddComponent<UIMessage>().m_UIMessageBox = go);
 	}
 
 	public static void Intro()

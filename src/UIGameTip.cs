@@ -183,10 +183,10 @@ public class UIGameTip : UIMenu
 	public void OnPreTip(int value)
 	{
 		// The index is the clicked tip's position in the list at the time its buttons were bound;
-		// the first tip has no earlier one, so value 0 gives -1 here.
+		// the first tip has no earlier one, and then nothing happens.
 		int preTip = value - 1;
 
-		Transform gr = m_TipList[preTip];
+		Transform gr = preTip >= 0 ? m_TipList[preTip] : null;
 		
 		if (gr != null)
 		{
@@ -262,11 +262,11 @@ public class UIGameTip : UIMenu
 	/// <param name="value">Value.</param>
 	public void OnNextTip(int value)
 	{
-		// The last tip's Next button is also bound to close the popup in Popup, so this handler is
-		// expected to serve only tips that have one after them.
+		// The last tip's Next button is also bound to close the popup in Popup; the last tip has no
+		// tip after it, and then nothing happens here.
 		int nextTip = value + 1;
 		
-		Transform gr = m_TipList[nextTip];
+		Transform gr = nextTip < m_TipList.Count ? m_TipList[nextTip] : null;
 		
 		if (gr != null)
 		{

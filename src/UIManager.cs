@@ -280,10 +280,9 @@ public class UIManager : MonoBehaviour
         }
         else if(m_UIFestival.gameObject.activeSelf)
         {
-            // Unlike every other branch, an open festival popup falls through and returns false,
-            // even after it is closed.
             if(!justValue)
                 CloseFestival();
+            return true;
         }
         else if(m_LastPopTr != null && m_LastPopTr.gameObject.activeSelf)
         {

@@ -80,12 +80,12 @@ public class UIOption : UIMenu
 
         // Only KR and JP preselect an entry. Any other language code leaves m_CurrentLanguage
         // null.
-        if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.Language == "KR")
+        if (SingletonMonoBehaviour<TableManager>.Instance.Language == "KR")
         {
             m_LanguageList.Set(m_Ranguage[0], true);
             m_CurrentLanguage = m_Ranguage[0];
         }
-        else if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.Language == "JP")
+        else if (SingletonMonoBehaviour<TableManager>.Instance.Language == "JP")
         {
             m_LanguageList.Set(m_Ranguage[1], true);
             m_CurrentLanguage = m_Ranguage[1];

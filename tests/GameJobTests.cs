@@ -168,6 +168,12 @@ public class GameJobTests
 			Assert.Equal(1, Play.User.FestivalCount);
 			Assert.Equal("GameBGM", Play.Bgm.clip.name);
 		}
+		using (Play p = new Play(s => { Play.Returning(s); s.FestivalLevel = 5; s.FestivalEXP = 19; s.FestivalPoint = 1; }))
+		{
+			p.ToGame().Run("click UIManager/m_UIButtonFestival");
+			Assert.InRange(Play.Game.AdjustMent.FestivalRatio, 5, 8);
+			Assert.Equal(5, Play.User.FestivalLevel);
+		}
 	}
 
 	[Fact]
@@ -332,10 +338,15 @@ public class GameJobTests
 	{
 		using (Play p = new Play())
 		{
-			p.Playing();
-			p.Run("click UIManager/m_UIButtonGameTip");
+			p.ToGame();
+			foreach (Transform page in ((UIGameTip)Play.UI.m_UIGameTip).m_TipList.ToArray())
+				p.Run("click UIManager/UIGameTip/" + page.name + "/Next_Button");
+			Assert.False(Play.Shown("UIManager/UIGameTip"));
+			p.Run("wait 1.5", "back", "click UIManager/m_UIButtonGameTip");
 			Assert.Equal("Tap the city to earn gold.", Play.Label("UIManager/UIGameTip/010/m_GameTip010_Text01"));
 			Assert.False(Play.Shown("UIManager/UIGameTip/000"));
+			p.Run("click UIManager/UIGameTip/010/Previous_Button");
+			Assert.True(Play.Shown("UIManager/UIGameTip/010"));
 			p.Run("click UIManager/UIGameTip/010/Next_Button");
 			Assert.True(Play.Shown("UIManager/UIGameTip/020"));
 			Assert.False(Play.Shown("UIManager/UIGameTip/010"));
@@ -363,7 +374,9 @@ public class GameJobTests
 			p.Run("back", "click UIManager/UIOption/m_UIButtonCloudLoad", "click UIManager/UITextMessage/m_OKButton", "wait 4.5");
 			Assert.Equal(500, Play.User.TotalGold);
 
-			p.Run("click UIManager/m_UIButtonOption", "pick UIManager/UIOption/m_LanguageList 日本語");
+			p.Run("click UIManager/m_UIButtonOption", "pick UIManager/UIOption/m_LanguageList 한국어");
+			Assert.Equal("한국어(으)로 바꾸시겠습니까? 게임이 다시 시작됩니다.", Play.Label("UIManager/UITextMessage/m_UILabelText"));
+			p.Run("click UIManager/UITextMessage/m_CancelButton", "pick UIManager/UIOption/m_LanguageList 日本語");
 			Assert.Equal("日本語に変更しますか?ゲームが再起動します。", Play.Label("UIManager/UITextMessage/m_UILabelText"));
 			p.Run("click UIManager/UITextMessage/m_OKButton", "wait 4.5");
 			Assert.Equal("JP", Play.User.Language);
@@ -472,6 +485,9 @@ public class GameJobTests
 		using (Play p = new Play())
 		{
 			p.Playing();
+			p.Run("click UIManager/m_UIButtonFestival", "back");
+			Assert.False(Play.Shown("UIManager/UIFestival"));
+			Assert.False(Play.Shown("UIManager/UITextMessage"));
 			p.Run("click UIManager/m_UIButtonUpgrade", "back");
 			Assert.False(Play.Shown("UIManager/UIUpgrade"));
 			p.Run("back");

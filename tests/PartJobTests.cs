@@ -64,6 +64,10 @@ public class PartJobTests
 			EventDelegate.Execute(first.m_UIButtonMessageOK.GetComponent<UIButton>().onClick);
 			Assert.False(messages.IsOnMessagePop());
 			Assert.False(messages.OnClosePopMaxDepth());
+			Assert.False(first.gameObject.activeSelf);
+
+			Assert.Same(first, messages.PopOn("", "three"));
+			Assert.Equal(2, SpawnManager.Instance.GetComponents<SpawnPool>().Single(pool => pool.m_SpawnSort == "Message").m_SpanwInfoList.Count);
 		}
 	}
 

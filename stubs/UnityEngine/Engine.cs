@@ -15,6 +15,7 @@ namespace UnityEngine
 		private static readonly List<Object> s_DestroyQueue = new List<Object>();
 		private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		private static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
+		internal static readonly Dictionary<string, Action<GameObject>> s_Prefabs = new Dictionary<string, Action<GameObject>>();
 		private static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 		private static string s_PendingScene;
 		private static AsyncOperation s_PendingLoad;
@@ -23,6 +24,9 @@ namespace UnityEngine
 
 		/// <summary>Registers the builder that Application.LoadLevelAsync runs for a scene name.</summary>
 		public static void RegisterScene(string name, Action builder) { s_Scenes[name] = builder; }
+
+		/// <summary>Registers the wiring a prefab would hold, run on every copy of the prefab at that Resources path.</summary>
+		public static void RegisterPrefab(string path, Action<GameObject> builder) { s_Prefabs[path] = builder; }
 
 		/// <summary>A blank placeholder object, as a scene or prefab that is not written would hold.</summary>
 		public static GameObject Placeholder(string name, Transform parent = null)
@@ -86,6 +90,7 @@ namespace UnityEngine
 			s_DestroyQueue.Clear();
 			s_Later.Clear();
 			s_Scenes.Clear();
+			s_Prefabs.Clear();
 			s_PendingScene = null;
 			Time.Reset();
 			Input.EndFrame();
@@ -377,13 +382,15 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Copies a prefab. The prefabs here are blank placeholder files, so the copy is a fresh
-		/// placeholder of the same name; there are no components or children to copy.
+		/// placeholder of the same name; there are no components or children to copy, but the
+		/// wiring the host registered for the prefab is built on the copy.
 		/// </summary>
 		internal static Object Clone(Object original)
 		{
 			GameObject prefab = (GameObject)original;
 			GameObject copy = new GameObject(prefab.name + "(Clone)");
 			copy.m_Placeholder = prefab.m_Placeholder;
+			if (prefab.m_Build != null) prefab.m_Build(copy);
 			return copy;
 		}
 	}

@@ -55,6 +55,7 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_Placeholder;
 		internal bool m_Asset;
+		internal Action<GameObject> m_Build;
 		internal bool m_KeepOnLoad;
 		public int layer;
 		public bool isStatic;

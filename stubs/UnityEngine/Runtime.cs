@@ -268,6 +268,8 @@ namespace UnityEngine
 						if (asset != null) break;
 					}
 				if (asset == null) return null;
+				Action<GameObject> build;
+				if (asset is GameObject && Engine.s_Prefabs.TryGetValue(path, out build)) ((GameObject)asset).m_Build = build;
 				s_Loaded[path] = asset;
 			}
 			return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
