@@ -8,7 +8,6 @@ public class DespawnReservation : MonoBehaviour
 {
 	public void Init(string sort, float time, Transform parent)
 	{
-		StopCoroutine("Despawn");
 		StartCoroutine(Despawn(sort, time, parent));
 	}
 

@@ -109,9 +109,7 @@ public class UIGrid : MonoBehaviour
 
 public class UIScrollView : MonoBehaviour
 {
-	public Vector3 scroll;
-
-	public void ResetPosition() { scroll = Vector3.zero; }
+	public void ResetPosition() { }
 }
 
 public class EventDelegate

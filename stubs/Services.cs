@@ -28,13 +28,9 @@ namespace GoogleMobileAds.Api
 	{
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
 
-		public bool loaded { get; private set; }
+		public void LoadAd(AdRequest request) { }
 
-		public bool shown { get; private set; }
-
-		public void LoadAd(AdRequest request) { loaded = true; }
-
-		public void Show() { shown = true; }
+		public void Show() { }
 	}
 }
 
@@ -70,7 +66,6 @@ public class AdFinishedEventArgs
 public static class Vungle
 {
 	public static bool initialized { get; internal set; }
-	public static bool paused { get; private set; }
 
 	public static event Action<AdFinishedEventArgs> onAdFinishedEvent;
 
@@ -83,14 +78,13 @@ public static class Vungle
 		if (onAdFinishedEvent != null) onAdFinishedEvent(new AdFinishedEventArgs { IsCompletedView = initialized });
 	}
 
-	public static void onPause() { paused = true; }
+	public static void onPause() { }
 
-	public static void onResume() { paused = false; }
+	public static void onResume() { }
 
 	internal static void Reset()
 	{
 		initialized = false;
-		paused = false;
 		onAdFinishedEvent = null;
 	}
 }
@@ -159,14 +153,12 @@ namespace UnityEngine
 	}
 }
 
-/// <summary>The cloud copy of a saved game, kept as files in a folder (by default "cloud" in persistentDataPath).</summary>
+/// <summary>The cloud copy of a saved game, kept as files in the folder "cloud" in persistentDataPath.</summary>
 public static class SavedGames
 {
-	public static string folder;
-
 	private static string PathOf(string name)
 	{
-		string dir = folder ?? Path.Combine(Application.persistentDataPath, "cloud");
+		string dir = Path.Combine(Application.persistentDataPath, "cloud");
 		Directory.CreateDirectory(dir);
 		return Path.Combine(dir, name);
 	}
@@ -200,7 +192,6 @@ internal static class ServiceStandIns
 		UnityEngine.Advertisements.Advertisement.isInitialized = false;
 		Vungle.Reset();
 		Social.Reset();
-		SavedGames.folder = null;
 		SocialShare.shared.Clear();
 	}
 }

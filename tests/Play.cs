@@ -15,7 +15,7 @@ public class Play : IDisposable
 {
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "city-test-" + Guid.NewGuid().ToString("N"));
 
-	/// <summary>device sets the device (language, screen) before the first frame.</summary>
+	/// <summary>device sets the device (language, screen) before the first frame; the language is English unless it sets another.</summary>
 	public Play(Action<UserInfo> save = null, Action device = null)
 	{
 		Directory.CreateDirectory(Data);
@@ -37,6 +37,7 @@ public class Play : IDisposable
 	{
 		Program.Start(Path.Combine(AppContext.BaseDirectory, "Resources"), Data, new Uri(Path.Combine(AppContext.BaseDirectory, "Coupon.txt")).AbsoluteUri);
 		UnityEngine.Random.InitState(7);
+		Application.systemLanguage = SystemLanguage.English;
 		if (device != null)
 			device();
 		Engine.Step(Program.Frame);

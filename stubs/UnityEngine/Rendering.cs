@@ -1,7 +1,6 @@
 // Stand-in for Unity's rendering data (Mesh, MeshFilter, Renderer, Material, Texture2D) and its
 // audio, animation and font objects. Nothing is drawn or heard: meshes are really combined, pixels
-// really copied, and sounds, material values and animator triggers are recorded as data. Not Unity's
-// code.
+// really copied, and the playing sound and material values are recorded as data. Not Unity's code.
 using System;
 using System.Collections.Generic;
 
@@ -12,7 +11,6 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
-		public int subMeshCount = 1;
 
 		/// <summary>Appends the meshes, each moved by its matrix when useMatrices is set.</summary>
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
@@ -20,7 +18,6 @@ namespace UnityEngine
 			List<Vector3> v = new List<Vector3>();
 			List<Vector2> u = new List<Vector2>();
 			List<int> t = new List<int>();
-			int parts = 0;
 			foreach (CombineInstance c in combine)
 			{
 				if (c.mesh == null) continue;
@@ -28,17 +25,15 @@ namespace UnityEngine
 				foreach (Vector3 p in c.mesh.vertices) v.Add(useMatrices ? c.transform.MultiplyPoint3x4(p) : p);
 				for (int i = 0; i < c.mesh.vertices.Length; i++) u.Add(i < c.mesh.uv.Length ? c.mesh.uv[i] : new Vector2());
 				foreach (int index in c.mesh.triangles) t.Add(index + offset);
-				parts++;
 			}
 			vertices = v.ToArray();
 			uv = u.ToArray();
 			triangles = t.ToArray();
-			subMeshCount = mergeSubMeshes ? 1 : parts;
 		}
 
 		internal Mesh Copy()
 		{
-			return new Mesh { name = name, vertices = (Vector3[])vertices.Clone(), uv = (Vector2[])uv.Clone(), triangles = (int[])triangles.Clone(), subMeshCount = subMeshCount };
+			return new Mesh { name = name, vertices = (Vector3[])vertices.Clone(), uv = (Vector2[])uv.Clone(), triangles = (int[])triangles.Clone() };
 		}
 	}
 
@@ -177,8 +172,6 @@ namespace UnityEngine
 		public bool loop;
 		public float volume = 1f;
 		public bool mute;
-		/// <summary>The clips played once, in order.</summary>
-		public readonly List<AudioClip> oneShots = new List<AudioClip>();
 
 		public bool isPlaying { get; private set; }
 
@@ -188,7 +181,7 @@ namespace UnityEngine
 
 		public void Pause() { isPlaying = false; }
 
-		public void PlayOneShot(AudioClip clip) { oneShots.Add(clip); }
+		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	public class AudioListener : Behaviour
@@ -197,9 +190,6 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		/// <summary>The triggers set, in order, by their hash.</summary>
-		public readonly List<int> triggers = new List<int>();
-
 		public static int StringToHash(string name)
 		{
 			int hash = 17;
@@ -209,7 +199,7 @@ namespace UnityEngine
 
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 
-		public void SetTrigger(int id) { triggers.Add(id); }
+		public void SetTrigger(int id) { }
 	}
 
 	public class Font : Object
