@@ -57,8 +57,11 @@ public class Block : MonoBehaviour
 		m_BuilingList.Clear();
 		m_BuilingList = new List<Building>();
 	
-		// m_BuildingGroupParent is read here, so the null check below comes too late to protect
-		// this line.
+		if (m_BuildingGroupParent == null)
+		{
+			m_BuildingGroupParent = new GameObject("Buildings");
+		}
+
 		for (int i = 0; i < m_BuildingGroupParent.transform.GetChildCount(); i++)
 		{
 			BuildingList.Add(m_BuildingGroupParent.transform.GetChild(i).GetComponent<Building>());
@@ -79,11 +82,6 @@ public class Block : MonoBehaviour
 						maxNum = BuildingList[i].m_BuildingNumber;
 					}
 				}
-			}
-
-			if (m_BuildingGroupParent == null)
-			{
-				m_BuildingGroupParent = new GameObject("Buildings");
 			}
 
 			if (m_BuildingGroupParent.transform.parent != transform)

@@ -109,8 +109,8 @@ public class CombineMeshesAndTextures : MonoBehaviour
 
                 meshFilter.mesh = new Mesh();
                 // Vertices are baked in world space, so this object needs an identity transform
-                // for the merged mesh to line up.
-                meshFilter.mesh.CombineMeshes(objMeshFilters);
+                // for the merged mesh to line up. Only the static objects' entries are merged.
+                meshFilter.mesh.CombineMeshes(System.Array.FindAll(objMeshFilters, c => c.mesh != null));
                 renderer.material = combinedMaterial;
 
                 for (int i = 0; i < objectsToCombine.Length; ++i)

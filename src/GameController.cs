@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 using UnityEngine.Advertisements;
 using System;
+using System.Globalization;
 
 using GoogleMobileAds.Api;
 
@@ -652,13 +653,13 @@ public class GameController : MonoBehaviour {
 			{
 				m_StartAutoTouch = true;
 
-				float t_AutoTouchSetTime = float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_KeepTime"));
-				float t_AutoTouchTimeAdd = float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_TimeUp_ValueAdditive"));
+				float t_AutoTouchSetTime = float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_KeepTime"), CultureInfo.InvariantCulture);
+				float t_AutoTouchTimeAdd = float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_TimeUp_ValueAdditive"), CultureInfo.InvariantCulture);
 				float t_AutoTouchTimeUp = 0;
 				float t_AutoTouchTimeAdditive = 0;
 				int tAutoLevel = SingletonMonoBehaviour<GameManager> .Instance.UserInfo.AutoTimeLevel;
 				if (tAutoLevel > 1) {
-					t_AutoTouchTimeUp = float.Parse (SingletonMonoBehaviour<TableManager> .Instance.GetBasic ("Auto_TimeUp_Value")) * (tAutoLevel-1);
+					t_AutoTouchTimeUp = float.Parse (SingletonMonoBehaviour<TableManager> .Instance.GetBasic ("Auto_TimeUp_Value"), CultureInfo.InvariantCulture) * (tAutoLevel-1);
 					if (tAutoLevel > 2) {
 						for (int i = 1; i < tAutoLevel - 1 ; i++) {
 							t_AutoTouchTimeAdditive += t_AutoTouchTimeAdd * i;
@@ -671,7 +672,7 @@ public class GameController : MonoBehaviour {
 				m_FullAutoTime = t_AutoTouchSetTime + t_AutoTouchTimeUp + t_AutoTouchTimeAdditive;
 				m_CurrentAutoTime = m_FullAutoTime;
 				// Auto_ClickPerSecond becomes the seconds between taps. A value of 10 gives 0.1s.
-				m_AutoTimeUnit = 1 / float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_ClickPerSecond"));
+				m_AutoTimeUnit = 1 / float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_ClickPerSecond"), CultureInfo.InvariantCulture);
 				m_AutoTimeUnitCurr = 0f;
 
 				// One stored auto item is spent each time auto mode starts, including automatic
@@ -1009,8 +1010,8 @@ public class GameController : MonoBehaviour {
 			SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalEXP++;
 
 			// Festival EXP rolls over. With 5 EXP needed and 5 held, the level goes up and EXP
-			// drops to 0.
-			if(m_tbFestivalLevel != null && m_tbFestivalLevel.Exp <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalEXP)
+			// drops to 0. The top level of the table stays the top level.
+			if(m_tbFestivalLevel != null && m_tbFestivalLevel.Exp <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalEXP && m_tbFestivalLevel.Idx < SingletonMonoBehaviour<TableManager>.Instance.GetMaxFestivalLevel().Idx)
 			{
 				SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalEXP -= m_tbFestivalLevel.Exp;
 				SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalLevel++;

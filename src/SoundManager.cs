@@ -144,7 +144,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
                     //클립 비었는지 확인
                     if (m_SoundList[i].GetComponent<AudioSource>().clip != null)
                     {
-                        if (m_SoundList[i].GetComponent<AudioSource>().clip.name == fileName)
+                        if (m_SoundList[i].GetComponent<AudioSource>().clip.name == System.IO.Path.GetFileName(fileName))
                         {
                             m_Sound = m_SoundList[i].GetComponent<AudioSource>();
                             m_isPlayAlreay = true;
@@ -448,7 +448,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
         if(m_BGM != null)
         {
             m_BGM.Stop();
-            return m_BGM.clip.name;
+            return m_BGM.clip != null ? m_BGM.clip.name : string.Empty;
         }
         return string.Empty;
     }

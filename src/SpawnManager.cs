@@ -175,9 +175,9 @@ public class SpawnManager : SingletonMonoBehaviour<SpawnManager>
             {
                 for (int i = 0; i < SpawnInfoList.Count; i++)
                 {
-                    // Existing entries store the directory with its slash, so a caller passing
-                    // "UI" matches no entry stored as "UI/" and the pool grows again.
-                    if (SpawnInfoList[i].m_PrefabName.Equals(fileName) && SpawnInfoList[i].m_Directory.Equals(directory))
+                    // Existing entries store the directory with its slash, so "UI" is matched as
+                    // "UI/".
+                    if (SpawnInfoList[i].m_PrefabName.Equals(fileName) && SpawnInfoList[i].m_Directory.Equals(directory.Equals(string.Empty) ? directory : directory + "/"))
                     {
                         sameObjectCount++;
                     }
@@ -281,9 +281,8 @@ public class SpawnManager : SingletonMonoBehaviour<SpawnManager>
 
                 for (int i = 0; i < spawnInfoList.Count; i++)
                 {
-                    // Matches on file name alone, so the same file name under two directories
-                    // shares entries.
-                    if (spawnInfoList[i].m_PrefabName.Equals(fileName) && !spawnInfoList[i].m_UsePrefab)
+                    // Matches on file name and directory, stored with its slash.
+                    if (spawnInfoList[i].m_PrefabName.Equals(fileName) && spawnInfoList[i].m_Directory.Equals(directory.Equals(string.Empty) ? directory : directory + "/") && !spawnInfoList[i].m_UsePrefab)
                     {
                         TempInfo = spawnInfoList[i];
                         break;
@@ -318,9 +317,8 @@ public class SpawnManager : SingletonMonoBehaviour<SpawnManager>
                     TempInfo.m_Directory = directory;
 
                     spawnPool.m_SpanwInfoList.Add(TempInfo);
-                    // The pool is already in the list from the lookup, so this adds it again as a
-                    // duplicate.
-                    m_SpawnPools.Add(spawnPool);
+                    if (!m_SpawnPools.Contains(spawnPool))
+                        m_SpawnPools.Add(spawnPool);
 
                     spawnInfo = TempInfo;
                 }
@@ -572,9 +570,9 @@ public class SpawnManager : SingletonMonoBehaviour<SpawnManager>
                         GameObject destroyObj = removeList[i].m_Prefab.gameObject;
                         spawnPool.m_SpanwInfoList.Remove(removeList[i]);
 
-                        // The pool is taken out of the list whenever any copy is destroyed, even
-                        // if copies remain.
-                        m_SpawnPools.Remove(spawnPool);
+                        // The pool is taken out of the list once no copy remains.
+                        if (spawnPool.m_SpanwInfoList.Count == 0)
+                            m_SpawnPools.Remove(spawnPool);
 
                         DestroyImmediate(destroyObj);
                     }

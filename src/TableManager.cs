@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
@@ -266,7 +267,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 	}
 
 	/// <summary>
-	/// Same contract as GetInt. The number is parsed with the current culture's default formatting.
+	/// Same contract as GetInt. The tables write decimals with a point, whatever the device's culture.
 	/// </summary>
 	private float GetFloat(string[] fields, string columnName)
 	{
@@ -276,7 +277,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		}
 		int num = m_ParseColumnDic[columnName];
 		float result;
-		bool flag = float.TryParse(fields[num], out result);
+		bool flag = float.TryParse(fields[num], NumberStyles.Float, CultureInfo.InvariantCulture, out result);
 		if (!flag && !fields[num].Equals(string.Empty))
 		{
 			MUtil.LogError("Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[num]);
@@ -1300,7 +1301,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 
 	/// <summary>
 	/// Collects the key of every mission in the category, returns it directly when there is exactly
-	/// one, and otherwise picks one at random through MUtil.RandomInt.
+	/// one, and otherwise picks one at random through MUtil.RandomInt; none gives null.
 	/// </summary>
 	public TBMission GetMissionForCategory(int category)
 	{
@@ -1318,6 +1319,11 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 				list.Add(item.Key);
 			}
 		}
+		if (list.Count == 0)
+		{
+			MUtil.LogError("Table : Not Exit Key TBMission " + category);
+			return null;
+		}
 		if (list.Count == 1)
 		{
 			return m_TBMissionDic[list[0]];
@@ -1328,9 +1334,9 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 	public List<TBMission> GetMissionList()
 	{
 		List<TBMission> list = new List<TBMission>();
-		for (int i = 0; i < m_TBMissionDic.Count; i++)
+		foreach (KeyValuePair<int, TBMission> item in m_TBMissionDic)
 		{
-			list.Add(m_TBMissionDic[i]);
+			list.Add(item.Value);
 		}
 		if (list.Count == 0)
 		{

@@ -156,6 +156,7 @@ public class UIImageMessage : UIMenu
 	public void CloseMessage()
 	{
 		m_TwitterButtonParent.SetActive(false);
+		m_PostTwitter = false;
 		if (File.Exists(Application.persistentDataPath + "/" + SingletonMonoBehaviour<GameManager>.Instance.ScreenShotFileName))
 		{
 			File.Delete(Application.persistentDataPath + "/" + SingletonMonoBehaviour<GameManager>.Instance.ScreenShotFileName);

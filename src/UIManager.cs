@@ -969,10 +969,10 @@ public class UIManager : MonoBehaviour
         if(sliderValue > 1.0f)
             sliderValue = 1.0f;
 
-        // A full bar while points are still owed is pinned to 0.99, so the bar and percent never
-        // read 100% before the target is met. Example: EXP 999 of 1000 gives 0.999, which is held
-        // at 0.99 and shows "99".
-        if(sliderValue == 1.0f && point > 0)
+        // A bar above 0.99 while points are still owed is pinned to 0.99, so the bar and percent
+        // never read 100% before the target is met. Example: EXP 999 of 1000 gives 0.999, which is
+        // held at 0.99 and shows "99".
+        if(sliderValue > 0.99f && point > 0)
         {
             sliderValue = 0.99f;
         }

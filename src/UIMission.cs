@@ -37,10 +37,9 @@ public class UIMission : UIMenu
 
 	private void SetMissionList()
 	{
-		// New missions are drawn when none exist or when the stored day-of-month differs from
-		// today. Only the day number is compared, so a day with the same number in a later month
-		// counts as the same day.
-		if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList.Count == 0 || SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionGivenDay != UnbiasedTime.Instance.Now().Day)
+		// New missions are drawn when none exist or when the stored day differs from today. The
+		// day is counted from the calendar's start, so the same date in a later month is another day.
+		if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList.Count == 0 || SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionGivenDay != (int)(UnbiasedTime.Instance.Now().Ticks / System.TimeSpan.TicksPerDay))
 		{
 			// One mission per category, from category 1 to 5, so the row count is always 5 after a
 			// reset.
@@ -70,7 +69,7 @@ public class UIMission : UIMenu
 				}
 			}
 			SingletonMonoBehaviour<GameManager>.Instance.GameController.m_PopDailyMission = true;
-			SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionGivenDay = UnbiasedTime.Instance.Now().Day;
+			SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionGivenDay = (int)(UnbiasedTime.Instance.Now().Ticks / System.TimeSpan.TicksPerDay);
 		}
 		// Spawns new rows on every call without removing the old ones, so this should run only
 		// once, from Init.

@@ -126,7 +126,7 @@ public class UITextMessage : UIMenu
             {
                 EventDelegate.Add(m_CancelButton.onClick, cancelEvent);
             }
-            EventDelegate.Add(m_CancelButton.onClick, initEvent);
+            EventDelegate.Add(m_CancelButton.onClick, initEvent != null ? initEvent : okEvent);
         }
     }
 

@@ -524,7 +524,7 @@ public class VehicleManager : MonoBehaviour
 
                 if (fixLineOn != null && fixLineOn.Count > 0)
 				{
-					for (int i = 0; i < fixLineOn.Count; i++)
+					for (int i = 0; i < fixLineOn.Count && i < laneMaxNum; i++)
 					{
 						if (!fixLineOn[i])
 						{
@@ -590,9 +590,7 @@ public class VehicleManager : MonoBehaviour
                 SpawnValue *= -1f;
             }
 
-            // (0, 1, 0, 0) scaled to unit length is a 180° turn about Y; (0, 0, 0, 0) is not a
-            // unit quaternion.
-            vc.transform.rotation = new Quaternion(0, rotValue, 0, 0);
+            vc.transform.rotation = Quaternion.Euler(0, rotValue, 0);
 
             // 기차, 배, 비행기, 헬기, 경비행기
             if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.PRLevel < 6)
@@ -816,7 +814,7 @@ public class VehicleManager : MonoBehaviour
                 SpawnValue *= -1f;
             }
 
-            vc.transform.rotation = new Quaternion(0, rotValue, 0, 0);
+            vc.transform.rotation = Quaternion.Euler(0, rotValue, 0);
 
             // 스폰 위치 / SpawnPosition
             try

@@ -88,6 +88,11 @@ public class GameJobTests
 			Assert.Equal(gold + 15, Play.User.TotalGold);
 			Assert.Equal(0, Play.Controller.m_TaxCoin);
 		}
+		using (Play p = new Play(s => { Play.Returning(s); s.CityLevel = 4; s.PRLevel = 3; }))
+		{
+			p.ToGame().Wait(3);
+			Assert.Equal(0, Play.Game.VehicleManager.m_VehicleList.Single(v => v.m_VehicleType == VehicleType.Train).m_FixLaneNum);
+		}
 	}
 
 	[Fact]
@@ -490,6 +495,9 @@ public class GameJobTests
 			Assert.False(Play.Shown("UIManager/UITextMessage"));
 			p.Run("click UIManager/m_UIButtonUpgrade", "back");
 			Assert.False(Play.Shown("UIManager/UIUpgrade"));
+			Play.UI.PopTextMessage("?", "", "", "", "idle", null, true);
+			p.Run("click UIManager/UITextMessage/m_CancelButton");
+			Assert.False(Play.Shown("UIManager/UITextMessage"));
 			p.Run("back");
 			Assert.Equal("Quit the game?", Play.Label("UIManager/UITextMessage/m_UILabelText"));
 			p.Run("click UIManager/UITextMessage/m_OKButton", "wait 1.1");
@@ -517,6 +525,7 @@ public class GameJobTests
 			p.Wait(0.1f);
 			Assert.Equal(0f, Play.Bgm.volume);
 			Assert.Equal(0f, PlayerPrefs.GetFloat("config_sound_bgm", 1f));
+			Assert.Same(SoundManager.Instance.FindAudioSource("UI/Button_Touch"), SoundManager.Instance.FindAudioSource("UI/Button_Touch"));
 		}
 	}
 }

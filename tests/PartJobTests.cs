@@ -81,6 +81,7 @@ public class PartJobTests
 			List<Transform> made = pool.Create(3, "UI", "UICoinLabel", "UI", parent);
 			Assert.Equal(3, made.Count);
 			Assert.All(made, t => Assert.False(t.gameObject.activeSelf));
+			Assert.Empty(pool.Create(3, "UI", "UICoinLabel", "UI", parent));
 
 			Transform first = pool.Spawn("UI", "UICoinLabel", "UI", parent);
 			Assert.Same(made[0], first);
@@ -97,6 +98,7 @@ public class PartJobTests
 			pool.Destroy("UI", first, 1);
 			Assert.True(made[0] != null);
 			Assert.True(made[1] == null && made[2] == null);
+			Assert.True(pool.IsSapwn("UI", first));
 
 			pool.VirtualAddPool("Extra", parent);
 			Assert.Same(parent, pool.VirtualLoadPool("Extra"));

@@ -71,7 +71,7 @@ public class Play : IDisposable
 		save.LoginCount = 1;
 		save.LastLogoutTime = DateTime.Now;
 		save.CouponUseage["WELCOME"] = save.CouponUseage["WELCOMEAUTO"] = true;
-		save.MissionGivenDay = DateTime.Now.Day;
+		save.MissionGivenDay = (int)(DateTime.Now.Ticks / TimeSpan.TicksPerDay);
 		save.MissionList = new System.Collections.Generic.List<int> { 1, 2, 4, 6, 8 };
 		save.MissionCompleteList = new System.Collections.Generic.List<bool> { false, false, false, false, false };
 		save.MissionEffectList = new System.Collections.Generic.List<long> { 0, save.CityLevel, 0, 0, 0 };

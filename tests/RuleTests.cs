@@ -217,7 +217,7 @@ public class RuleTests
 	[Fact]
 	public void AutoTouch_GoalShrinksAndTimeGrowsWithTheirLevels()
 	{
-		using (Play p = new Play(s => { Play.Returning(s); s.MissionCompleteList[0] = true; s.AutoConditionLevel = 4; s.AutoCondition = 0; s.AutoTimeLevel = 4; }))
+		using (Play p = new Play(s => { Play.Returning(s); s.MissionCompleteList[0] = true; s.AutoConditionLevel = 4; s.AutoCondition = 0; s.AutoTimeLevel = 4; }, () => System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE")))
 		{
 			p.ToGame();
 			Assert.Equal("21", Play.Label("UIManager/m_UILabelAutoCondition"));
@@ -283,7 +283,7 @@ public class RuleTests
 	[Fact]
 	public void Tables_EachLoadsFromResourcesWithItsRows()
 	{
-		using (Play p = new Play())
+		using (Play p = new Play(null, () => System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE")))
 		{
 			TableManager t = TableManager.Instance;
 			Assert.Equal(2450, t.GetCityLevel(7).Cost);
@@ -300,6 +300,8 @@ public class RuleTests
 			Assert.Equal("Train", t.GetArdorShopVehicle("A02").Type);
 			Assert.Equal(100, t.GetShop("ruby_100").Value);
 			Assert.Equal("FundingCount", t.GetMission(4).Effect);
+			Assert.Equal(8, t.GetMissionList().Count);
+			Assert.Null(t.GetMissionForCategory(9));
 		}
 	}
 

@@ -93,6 +93,8 @@ namespace UnityEngine
 
 		internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
+		public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
+
 		internal static Quaternion Euler(Vector3 euler)
 		{
 			float rx = euler.x * Mathf.Deg2Rad * 0.5f, ry = euler.y * Mathf.Deg2Rad * 0.5f, rz = euler.z * Mathf.Deg2Rad * 0.5f;
