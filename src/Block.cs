@@ -50,7 +50,7 @@ public class Block : MonoBehaviour
 	/// </summary>
 	public int SetBlock(int startNum)
 	{
-		int maxNum = int.MinValue;
+		int maxNum = 0;
 
 		List<Building> BuildingList = new List<Building>();
 

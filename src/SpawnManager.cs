@@ -353,7 +353,8 @@ public class SpawnManager : SingletonMonoBehaviour<SpawnManager>
                 TempInfo.m_Directory = directory;
 
                 spawnPool.m_SpanwInfoList.Add(TempInfo);
-                m_SpawnPools.Add(spawnPool);
+                if (!m_SpawnPools.Contains(spawnPool))
+                    m_SpawnPools.Add(spawnPool);
 
                 spawnInfo = TempInfo;
             }
@@ -455,6 +456,7 @@ public class SpawnManager : SingletonMonoBehaviour<SpawnManager>
                     if(SpawnInfoList[i].m_Prefab == null)
                     {
                         SpawnInfoList.Remove(SpawnInfoList[i]);
+                        i--;
                     }
                 }
             }

@@ -233,6 +233,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		if (!m_ParseColumnDic.ContainsKey(columnName))
 		{
 			MUtil.LogError("Not Exist Key:" + m_AnalysisTableName + " " + columnName);
+			return 0;
 		}
 		int num = m_ParseColumnDic[columnName];
 		int result;
@@ -255,6 +256,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		if (!m_ParseColumnDic.ContainsKey(columnName))
 		{
 			MUtil.LogError("Not Exist Key:" + m_AnalysisTableName + " " + columnName);
+			return 0;
 		}
 		int num = m_ParseColumnDic[columnName];
 		long result;
@@ -274,6 +276,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		if (!m_ParseColumnDic.ContainsKey(columnName))
 		{
 			MUtil.LogError("Not Exist Key:" + columnName);
+			return 0f;
 		}
 		int num = m_ParseColumnDic[columnName];
 		float result;
@@ -294,6 +297,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		if (!m_ParseColumnDic.ContainsKey(columnName))
 		{
 			MUtil.LogError("Not Exist Key:" + columnName);
+			return string.Empty;
 		}
 		int num = m_ParseColumnDic[columnName];
 		string text = fields[num];
@@ -313,6 +317,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		if (!m_ParseColumnDic.ContainsKey(columnName))
 		{
 			MUtil.LogError("Not Exist Key:" + columnName);
+			return string.Empty;
 		}
 		int num = m_ParseColumnDic[columnName];
 		string text = fields[num];
