@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -217,7 +218,7 @@ public class RuleTests
 	[Fact]
 	public void AutoTouch_GoalShrinksAndTimeGrowsWithTheirLevels()
 	{
-		using (Play p = new Play(s => { Play.Returning(s); s.MissionCompleteList[0] = true; s.AutoConditionLevel = 4; s.AutoCondition = 0; s.AutoTimeLevel = 4; }, () => System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE")))
+		using (Play p = new Play(s => { Play.Returning(s); s.MissionCompleteList[0] = true; s.AutoConditionLevel = 4; s.AutoCondition = 0; s.AutoTimeLevel = 4; }, () => CultureInfo.CurrentCulture = new CultureInfo("de-DE")))
 		{
 			p.ToGame();
 			Assert.Equal("21", Play.Label("UIManager/m_UILabelAutoCondition"));
@@ -283,7 +284,7 @@ public class RuleTests
 	[Fact]
 	public void Tables_EachLoadsFromResourcesWithItsRows()
 	{
-		using (Play p = new Play(null, () => System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE")))
+		using (Play p = new Play(null, () => CultureInfo.CurrentCulture = new CultureInfo("de-DE")))
 		{
 			TableManager t = TableManager.Instance;
 			Assert.Equal(2450, t.GetCityLevel(7).Cost);
