@@ -343,36 +343,35 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBCityLevelDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
+			string[] fields = m_ParseLineList[i].Split('\t');
 			// An empty first cell ends the table. Rows after the first blank row are never loaded,
 			// and this also absorbs the empty line left by a trailing line break. The same rule
 			// applies in every loader below.
-			if (array[0] == string.Empty)
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBCityLevel tBCityLevel = new TBCityLevel();
-			tBCityLevel.Idx = GetInt(array, "IDX");
-			tBCityLevel.Exp = GetLong(array, "Exp");
-			tBCityLevel.CostCondition = GetInt(array, "CostCondition");
-			string @string = GetString(array, "Cost");
+			TBCityLevel tCityLevel = new TBCityLevel();
+			tCityLevel.Idx = GetInt(fields, "IDX");
+			tCityLevel.Exp = GetLong(fields, "Exp");
+			tCityLevel.CostCondition = GetInt(fields, "CostCondition");
 			// Cost is read as a string and parsed with long.Parse. Unlike GetLong, an empty or
 			// non-numeric cell throws here instead of defaulting to 0.
-			tBCityLevel.Cost = long.Parse(@string);
-			tBCityLevel.TapBooster = GetFloat(array, "TapBooster");
-			tBCityLevel.TaxBooster = GetFloat(array, "TaxBooster");
-			tBCityLevel.Camera = GetInt(array, "Camera");
-			tBCityLevel.Building = GetInt(array, "Building");
-			tBCityLevel.SubBuild = GetInt(array, "SubBuild");
-			tBCityLevel.Helicopter = GetInt(array, "Helicopter");
-			tBCityLevel.LightPlane = GetInt(array, "LightPlane");
-			tBCityLevel.Plane = GetInt(array, "Plane");
-			tBCityLevel.Car = GetInt(array, "Car");
-			tBCityLevel.Ship = GetInt(array, "Ship");
-			tBCityLevel.Train = GetInt(array, "Train");
-			tBCityLevel.Caption = GetString(array, "Caption");
+			tCityLevel.Cost = long.Parse(GetString(fields, "Cost"));
+			tCityLevel.TapBooster = GetFloat(fields, "TapBooster");
+			tCityLevel.TaxBooster = GetFloat(fields, "TaxBooster");
+			tCityLevel.Camera = GetInt(fields, "Camera");
+			tCityLevel.Building = GetInt(fields, "Building");
+			tCityLevel.SubBuild = GetInt(fields, "SubBuild");
+			tCityLevel.Helicopter = GetInt(fields, "Helicopter");
+			tCityLevel.LightPlane = GetInt(fields, "LightPlane");
+			tCityLevel.Plane = GetInt(fields, "Plane");
+			tCityLevel.Car = GetInt(fields, "Car");
+			tCityLevel.Ship = GetInt(fields, "Ship");
+			tCityLevel.Train = GetInt(fields, "Train");
+			tCityLevel.Caption = GetString(fields, "Caption");
 			// Add throws on a repeated IDX, so the index column must be unique in every table.
-			m_TBCityLevelDic.Add(tBCityLevel.Idx, tBCityLevel);
+			m_TBCityLevelDic.Add(tCityLevel.Idx, tCityLevel);
 		}
 	}
 
@@ -420,25 +419,25 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBPRLevelDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBPRLevel tBPRLevel = new TBPRLevel();
-			tBPRLevel.Idx = GetInt(array, "IDX");
-			tBPRLevel.Type = GetString(array, "Type");
-			tBPRLevel.TypeValue = GetInt(array, "TypeValue");
-			tBPRLevel.Prefab = GetString(array, "Prefab");
-			tBPRLevel.Cost = GetLong(array, "Cost");
-			tBPRLevel.TapMargin = GetInt(array, "TapMargin");
-			tBPRLevel.TaxMargin = GetInt(array, "TaxMargin");
-			tBPRLevel.Speed = GetFloat(array, "Speed");
-			tBPRLevel.StanBy = GetFloat(array, "StandBy");
-			tBPRLevel.CityLevel = GetInt(array, "CityLv");
-			tBPRLevel.CityExp = GetLong(array, "CityExp");
-			tBPRLevel.Caption = GetString(array, "Caption");
-			m_TBPRLevelDic.Add(tBPRLevel.Idx, tBPRLevel);
+			TBPRLevel tPRLevel = new TBPRLevel();
+			tPRLevel.Idx = GetInt(fields, "IDX");
+			tPRLevel.Type = GetString(fields, "Type");
+			tPRLevel.TypeValue = GetInt(fields, "TypeValue");
+			tPRLevel.Prefab = GetString(fields, "Prefab");
+			tPRLevel.Cost = GetLong(fields, "Cost");
+			tPRLevel.TapMargin = GetInt(fields, "TapMargin");
+			tPRLevel.TaxMargin = GetInt(fields, "TaxMargin");
+			tPRLevel.Speed = GetFloat(fields, "Speed");
+			tPRLevel.StanBy = GetFloat(fields, "StandBy");
+			tPRLevel.CityLevel = GetInt(fields, "CityLv");
+			tPRLevel.CityExp = GetLong(fields, "CityExp");
+			tPRLevel.Caption = GetString(fields, "Caption");
+			m_TBPRLevelDic.Add(tPRLevel.Idx, tPRLevel);
 		}
 	}
 
@@ -495,20 +494,20 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBTapboosterLevelDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBTapBoosterLevel tBTapBoosterLevel = new TBTapBoosterLevel();
-			tBTapBoosterLevel.Idx = GetInt(array, "IDX");
-			tBTapBoosterLevel.Cost = GetLong(array, "Cost");
-			tBTapBoosterLevel.Booster = GetFloat(array, "Booster");
-			tBTapBoosterLevel.CityLevel = GetInt(array, "CityLv");
-			tBTapBoosterLevel.PRLevel = GetInt(array, "PrLv");
-			tBTapBoosterLevel.CityExp = GetLong(array, "CityExp");
-			tBTapBoosterLevel.Caption = GetString(array, "Caption");
-			m_TBTapboosterLevelDic.Add(tBTapBoosterLevel.Idx, tBTapBoosterLevel);
+			TBTapBoosterLevel tTapBoosterLevel = new TBTapBoosterLevel();
+			tTapBoosterLevel.Idx = GetInt(fields, "IDX");
+			tTapBoosterLevel.Cost = GetLong(fields, "Cost");
+			tTapBoosterLevel.Booster = GetFloat(fields, "Booster");
+			tTapBoosterLevel.CityLevel = GetInt(fields, "CityLv");
+			tTapBoosterLevel.PRLevel = GetInt(fields, "PrLv");
+			tTapBoosterLevel.CityExp = GetLong(fields, "CityExp");
+			tTapBoosterLevel.Caption = GetString(fields, "Caption");
+			m_TBTapboosterLevelDic.Add(tTapBoosterLevel.Idx, tTapBoosterLevel);
 		}
 	}
 
@@ -548,20 +547,20 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBTaxBoosterLevelDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBTaxBoosterLevel tBTaxBoosterLevel = new TBTaxBoosterLevel();
-			tBTaxBoosterLevel.Idx = GetInt(array, "IDX");
-			tBTaxBoosterLevel.Cost = GetLong(array, "Cost");
-			tBTaxBoosterLevel.Booster = GetFloat(array, "Booster");
-			tBTaxBoosterLevel.CityLevel = GetInt(array, "CityLv");
-			tBTaxBoosterLevel.PRLevel = GetInt(array, "PrLv");
-			tBTaxBoosterLevel.CityExp = GetLong(array, "CityExp");
-			tBTaxBoosterLevel.Caption = GetString(array, "Caption");
-			m_TBTaxBoosterLevelDic.Add(tBTaxBoosterLevel.Idx, tBTaxBoosterLevel);
+			TBTaxBoosterLevel tTaxBoosterLevel = new TBTaxBoosterLevel();
+			tTaxBoosterLevel.Idx = GetInt(fields, "IDX");
+			tTaxBoosterLevel.Cost = GetLong(fields, "Cost");
+			tTaxBoosterLevel.Booster = GetFloat(fields, "Booster");
+			tTaxBoosterLevel.CityLevel = GetInt(fields, "CityLv");
+			tTaxBoosterLevel.PRLevel = GetInt(fields, "PrLv");
+			tTaxBoosterLevel.CityExp = GetLong(fields, "CityExp");
+			tTaxBoosterLevel.Caption = GetString(fields, "Caption");
+			m_TBTaxBoosterLevelDic.Add(tTaxBoosterLevel.Idx, tTaxBoosterLevel);
 		}
 	}
 
@@ -601,21 +600,21 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBTimeResultDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBTimeResult tBTimeResult = new TBTimeResult();
-			tBTimeResult.Idx = GetInt(array, "IDX");
-			tBTimeResult.Cost = GetLong(array, "Cost");
-			tBTimeResult.Time = GetInt(array, "Time");
-			tBTimeResult.Result = GetInt(array, "Result");
-			tBTimeResult.CityLevel = GetInt(array, "CityLv");
-			tBTimeResult.PRLevel = GetInt(array, "PrLv");
-			tBTimeResult.CityExp = GetLong(array, "CityExp");
-			tBTimeResult.Caption = GetString(array, "Caption");
-			m_TBTimeResultDic.Add(tBTimeResult.Idx, tBTimeResult);
+			TBTimeResult tTimeResult = new TBTimeResult();
+			tTimeResult.Idx = GetInt(fields, "IDX");
+			tTimeResult.Cost = GetLong(fields, "Cost");
+			tTimeResult.Time = GetInt(fields, "Time");
+			tTimeResult.Result = GetInt(fields, "Result");
+			tTimeResult.CityLevel = GetInt(fields, "CityLv");
+			tTimeResult.PRLevel = GetInt(fields, "PrLv");
+			tTimeResult.CityExp = GetLong(fields, "CityExp");
+			tTimeResult.Caption = GetString(fields, "Caption");
+			m_TBTimeResultDic.Add(tTimeResult.Idx, tTimeResult);
 		}
 	}
 
@@ -655,29 +654,29 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBEventDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBEvent tBEvent = new TBEvent();
-			tBEvent.Idx = GetString(array, "IDX");
-			tBEvent.Type = GetString(array, "Type");
-			tBEvent.Effect = GetString(array, "Effect");
-			tBEvent.Image = GetString(array, "Image");
-			tBEvent.EffectValue01 = GetString(array, "EffectValue01");
-			tBEvent.EffectValue02 = GetString(array, "EffectValue02");
-			tBEvent.CityLevel = GetInt(array, "CityLv");
-			tBEvent.RewardPoint = GetInt(array, "RewardPoint");
-			tBEvent.Probability = GetFloat(array, "Probability");
-			tBEvent.Challenge = GetLong(array, "Challenge");
-			tBEvent.ChallengeProbability = GetFloat(array, "ChallengeProbability");
-			tBEvent.Defence = GetFloat(array, "Defense");
-			tBEvent.MinProbability = GetFloat(array, "MinProbability");
-			tBEvent.Caption = GetString(array, "Caption");
-			tBEvent.Discription = GetString(array, "Discription");
-			tBEvent.Sort = GetString(array, "Sort");
-			m_TBEventDic.Add(tBEvent.Idx, tBEvent);
+			TBEvent tEvent = new TBEvent();
+			tEvent.Idx = GetString(fields, "IDX");
+			tEvent.Type = GetString(fields, "Type");
+			tEvent.Effect = GetString(fields, "Effect");
+			tEvent.Image = GetString(fields, "Image");
+			tEvent.EffectValue01 = GetString(fields, "EffectValue01");
+			tEvent.EffectValue02 = GetString(fields, "EffectValue02");
+			tEvent.CityLevel = GetInt(fields, "CityLv");
+			tEvent.RewardPoint = GetInt(fields, "RewardPoint");
+			tEvent.Probability = GetFloat(fields, "Probability");
+			tEvent.Challenge = GetLong(fields, "Challenge");
+			tEvent.ChallengeProbability = GetFloat(fields, "ChallengeProbability");
+			tEvent.Defence = GetFloat(fields, "Defense");
+			tEvent.MinProbability = GetFloat(fields, "MinProbability");
+			tEvent.Caption = GetString(fields, "Caption");
+			tEvent.Discription = GetString(fields, "Discription");
+			tEvent.Sort = GetString(fields, "Sort");
+			m_TBEventDic.Add(tEvent.Idx, tEvent);
 		}
 	}
 
@@ -717,17 +716,17 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBCaptionDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBCaption tBCaption = new TBCaption();
-			tBCaption.Idx = GetString(array, "IDX");
-			tBCaption.KR = GetString(array, "KR");
-			tBCaption.US = GetString(array, "US");
-			tBCaption.JP = GetString(array, "JP");
-			m_TBCaptionDic.Add(tBCaption.Idx, tBCaption);
+			TBCaption tCaption = new TBCaption();
+			tCaption.Idx = GetString(fields, "IDX");
+			tCaption.KR = GetString(fields, "KR");
+			tCaption.US = GetString(fields, "US");
+			tCaption.JP = GetString(fields, "JP");
+			m_TBCaptionDic.Add(tCaption.Idx, tCaption);
 		}
 	}
 
@@ -802,18 +801,18 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBRevivalDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBRevival tBRevival = new TBRevival();
-			tBRevival.Idx = GetInt(array, "IDX");
-			tBRevival.Type = GetString(array, "Type");
-			tBRevival.TypeLevel = GetInt(array, "TypeLv");
-			tBRevival.Value = GetFloat(array, "Value");
-			tBRevival.Caption = GetString(array, "Caption");
-			m_TBRevivalDic.Add(tBRevival.Idx, tBRevival);
+			TBRevival tRevival = new TBRevival();
+			tRevival.Idx = GetInt(fields, "IDX");
+			tRevival.Type = GetString(fields, "Type");
+			tRevival.TypeLevel = GetInt(fields, "TypeLv");
+			tRevival.Value = GetFloat(fields, "Value");
+			tRevival.Caption = GetString(fields, "Caption");
+			m_TBRevivalDic.Add(tRevival.Idx, tRevival);
 		}
 	}
 
@@ -883,15 +882,15 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBBasicDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBBasic tBBasic = new TBBasic();
-			tBBasic.Idx = GetString(array, "IDX");
-			tBBasic.Value = GetString(array, "Value");
-			m_TBBasicDic.Add(tBBasic.Idx, tBBasic);
+			TBBasic tBasic = new TBBasic();
+			tBasic.Idx = GetString(fields, "IDX");
+			tBasic.Value = GetString(fields, "Value");
+			m_TBBasicDic.Add(tBasic.Idx, tBasic);
 		}
 	}
 
@@ -915,22 +914,22 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBNPCCaptionDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBNPCCaption tBNPCCaption = new TBNPCCaption();
-			tBNPCCaption.Idx = GetString(array, "IDX");
-			tBNPCCaption.NPC = GetString(array, "Npc");
-			tBNPCCaption.NoticeTime = GetFloat(array, "Notice_Time");
-			tBNPCCaption.Order = GetInt(array, "Order");
-			tBNPCCaption.Type = GetString(array, "Type");
-			tBNPCCaption.Delay = GetFloat(array, "Delay");
-			tBNPCCaption.KR = GetString(array, "KR");
-			tBNPCCaption.US = GetString(array, "US");
-			tBNPCCaption.JP = GetString(array, "JP");
-			m_TBNPCCaptionDic.Add(tBNPCCaption.Idx, tBNPCCaption);
+			TBNPCCaption tNPCCaption = new TBNPCCaption();
+			tNPCCaption.Idx = GetString(fields, "IDX");
+			tNPCCaption.NPC = GetString(fields, "Npc");
+			tNPCCaption.NoticeTime = GetFloat(fields, "Notice_Time");
+			tNPCCaption.Order = GetInt(fields, "Order");
+			tNPCCaption.Type = GetString(fields, "Type");
+			tNPCCaption.Delay = GetFloat(fields, "Delay");
+			tNPCCaption.KR = GetString(fields, "KR");
+			tNPCCaption.US = GetString(fields, "US");
+			tNPCCaption.JP = GetString(fields, "JP");
+			m_TBNPCCaptionDic.Add(tNPCCaption.Idx, tNPCCaption);
 		}
 	}
 
@@ -998,28 +997,28 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBCouponDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBCoupon tBCoupon = new TBCoupon();
-			tBCoupon.Idx = GetInt(array, "IDX");
-			tBCoupon.CouponCode = GetString(array, "CouponCode");
-			tBCoupon.CouponType = GetString(array, "CouponType");
-			string @string = GetString(array, "StartTime");
+			TBCoupon tCoupon = new TBCoupon();
+			tCoupon.Idx = GetInt(fields, "IDX");
+			tCoupon.CouponCode = GetString(fields, "CouponCode");
+			tCoupon.CouponType = GetString(fields, "CouponType");
+			string startTime = GetString(fields, "StartTime");
 			// StartTime must be at least twelve digits in yyyyMMddHHmm form, e.g. "202401150930"
 			// becomes 15 January 2024 at 09:30:00. Shorter or non-numeric text throws, and seconds
 			// are always 0.
-			tBCoupon.StartTime = new DateTime(int.Parse(@string.Substring(0, 4)), int.Parse(@string.Substring(4, 2)), int.Parse(@string.Substring(6, 2)), int.Parse(@string.Substring(8, 2)), int.Parse(@string.Substring(10, 2)), 0);
-			string string2 = GetString(array, "EndTime");
-			tBCoupon.EndTime = new DateTime(int.Parse(string2.Substring(0, 4)), int.Parse(string2.Substring(4, 2)), int.Parse(string2.Substring(6, 2)), int.Parse(string2.Substring(8, 2)), int.Parse(string2.Substring(10, 2)), 0);
-			tBCoupon.ItemType = GetString(array, "ItemType");
-			tBCoupon.ItemCode = GetString(array, "ItemCode");
-			tBCoupon.ItemValue = GetLong(array, "ItemValue");
-			tBCoupon.Caption = GetString(array, "Caption");
-			tBCoupon.CaptionOrder = GetInt(array, "CaptionOrder");
-			m_TBCouponDic.Add(tBCoupon.Idx, tBCoupon);
+			tCoupon.StartTime = new DateTime(int.Parse(startTime.Substring(0, 4)), int.Parse(startTime.Substring(4, 2)), int.Parse(startTime.Substring(6, 2)), int.Parse(startTime.Substring(8, 2)), int.Parse(startTime.Substring(10, 2)), 0);
+			string endTime = GetString(fields, "EndTime");
+			tCoupon.EndTime = new DateTime(int.Parse(endTime.Substring(0, 4)), int.Parse(endTime.Substring(4, 2)), int.Parse(endTime.Substring(6, 2)), int.Parse(endTime.Substring(8, 2)), int.Parse(endTime.Substring(10, 2)), 0);
+			tCoupon.ItemType = GetString(fields, "ItemType");
+			tCoupon.ItemCode = GetString(fields, "ItemCode");
+			tCoupon.ItemValue = GetLong(fields, "ItemValue");
+			tCoupon.Caption = GetString(fields, "Caption");
+			tCoupon.CaptionOrder = GetInt(fields, "CaptionOrder");
+			m_TBCouponDic.Add(tCoupon.Idx, tCoupon);
 		}
 		if (m_TBCouponDic != null && m_TBCouponDic.Count > 0)
 		{
@@ -1083,21 +1082,21 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBFestivalLevelDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBFestivalLevel tBFestivalLevel = new TBFestivalLevel();
-			tBFestivalLevel.Idx = GetInt(array, "IDX");
-			tBFestivalLevel.Exp = GetLong(array, "EXP");
-			tBFestivalLevel.RatioMin = GetInt(array, "Ratio_Min");
-			tBFestivalLevel.RatioMax = GetInt(array, "Ratio_Max");
-			tBFestivalLevel.TimeMin = GetFloat(array, "Time_Min");
-			tBFestivalLevel.TimeMax = GetFloat(array, "Time_Max");
-			tBFestivalLevel.ADResultCountMin = GetInt(array, "AD_ResultCount_Min");
-			tBFestivalLevel.ADResultCountMax = GetInt(array, "AD_ResultCount_Max");
-			m_TBFestivalLevelDic.Add(tBFestivalLevel.Idx, tBFestivalLevel);
+			TBFestivalLevel tFestivalLevel = new TBFestivalLevel();
+			tFestivalLevel.Idx = GetInt(fields, "IDX");
+			tFestivalLevel.Exp = GetLong(fields, "EXP");
+			tFestivalLevel.RatioMin = GetInt(fields, "Ratio_Min");
+			tFestivalLevel.RatioMax = GetInt(fields, "Ratio_Max");
+			tFestivalLevel.TimeMin = GetFloat(fields, "Time_Min");
+			tFestivalLevel.TimeMax = GetFloat(fields, "Time_Max");
+			tFestivalLevel.ADResultCountMin = GetInt(fields, "AD_ResultCount_Min");
+			tFestivalLevel.ADResultCountMax = GetInt(fields, "AD_ResultCount_Max");
+			m_TBFestivalLevelDic.Add(tFestivalLevel.Idx, tFestivalLevel);
 		}
 	}
 
@@ -1151,26 +1150,26 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBArdorShopVehicleDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBArdorVehicle tBArdorVehicle = new TBArdorVehicle();
-			tBArdorVehicle.Idx = GetString(array, "IDX");
-			tBArdorVehicle.Type = GetString(array, "Type");
-			tBArdorVehicle.CityLevel = GetInt(array, "CityLevel");
-			tBArdorVehicle.Prefab = GetString(array, "Prefab");
-			tBArdorVehicle.BuyType = GetString(array, "BuyType");
-			tBArdorVehicle.BuyCost = GetLong(array, "BuyCost");
-			tBArdorVehicle.TapMargin = GetInt(array, "TapMargin");
-			tBArdorVehicle.TaxMargin = GetInt(array, "TaxMargin");
-			tBArdorVehicle.Speed = GetFloat(array, "Speed");
-			tBArdorVehicle.StanBy = GetFloat(array, "StandBy");
-			tBArdorVehicle.Icon = GetString(array, "Icon");
-			tBArdorVehicle.CityExp = GetLong(array, "CityExp");
-			tBArdorVehicle.NameCaption = GetString(array, "Name_Caption");
-			m_TBArdorShopVehicleDic.Add(tBArdorVehicle.Idx, tBArdorVehicle);
+			TBArdorVehicle tArdorVehicle = new TBArdorVehicle();
+			tArdorVehicle.Idx = GetString(fields, "IDX");
+			tArdorVehicle.Type = GetString(fields, "Type");
+			tArdorVehicle.CityLevel = GetInt(fields, "CityLevel");
+			tArdorVehicle.Prefab = GetString(fields, "Prefab");
+			tArdorVehicle.BuyType = GetString(fields, "BuyType");
+			tArdorVehicle.BuyCost = GetLong(fields, "BuyCost");
+			tArdorVehicle.TapMargin = GetInt(fields, "TapMargin");
+			tArdorVehicle.TaxMargin = GetInt(fields, "TaxMargin");
+			tArdorVehicle.Speed = GetFloat(fields, "Speed");
+			tArdorVehicle.StanBy = GetFloat(fields, "StandBy");
+			tArdorVehicle.Icon = GetString(fields, "Icon");
+			tArdorVehicle.CityExp = GetLong(fields, "CityExp");
+			tArdorVehicle.NameCaption = GetString(fields, "Name_Caption");
+			m_TBArdorShopVehicleDic.Add(tArdorVehicle.Idx, tArdorVehicle);
 		}
 	}
 
@@ -1221,22 +1220,22 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBShopDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBShop tBShop = new TBShop();
-			tBShop.Idx = GetString(array, "IDX");
-			tBShop.Item = GetString(array, "Item");
-			tBShop.CostType = GetString(array, "CostType");
+			TBShop tShop = new TBShop();
+			tShop.Idx = GetString(fields, "IDX");
+			tShop.Item = GetString(fields, "Item");
+			tShop.CostType = GetString(fields, "CostType");
 			// Only the KR price columns are read into Cost, Value, Min and Max, whatever the
 			// language.
-			tBShop.Cost = GetLong(array, "Cost_KR");
-			tBShop.Value = GetLong(array, "Value_KR");
-			tBShop.Min = GetLong(array, "Min_KR");
-			tBShop.Max = GetLong(array, "Max_KR");
-			m_TBShopDic.Add(tBShop.Idx, tBShop);
+			tShop.Cost = GetLong(fields, "Cost_KR");
+			tShop.Value = GetLong(fields, "Value_KR");
+			tShop.Min = GetLong(fields, "Min_KR");
+			tShop.Max = GetLong(fields, "Max_KR");
+			m_TBShopDic.Add(tShop.Idx, tShop);
 		}
 	}
 
@@ -1273,23 +1272,23 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		m_TBMissionDic.Clear();
 		for (int i = 0; i < m_ParseLineList.Count; i++)
 		{
-			string[] array = m_ParseLineList[i].Split(new char[1] { '\t' });
-			if (array[0] == string.Empty)
+			string[] fields = m_ParseLineList[i].Split('\t');
+			if (fields[0] == string.Empty)
 			{
 				break;
 			}
-			TBMission tBMission = new TBMission();
-			tBMission.Idx = GetInt(array, "IDX");
-			tBMission.Type = GetString(array, "Type");
-			tBMission.Category = GetInt(array, "Category");
-			tBMission.Reward = GetString(array, "Reward");
-			tBMission.RewardValue = GetLong(array, "RewardValue");
-			tBMission.Effect = GetString(array, "Effect");
-			tBMission.EffetValue = GetLong(array, "EffectValue01");
-			tBMission.Icon = GetString(array, "Icon");
-			tBMission.TargetCaption = GetString(array, "TargetCaption");
-			tBMission.Discription = GetString(array, "Discription");
-			m_TBMissionDic.Add(tBMission.Idx, tBMission);
+			TBMission tMission = new TBMission();
+			tMission.Idx = GetInt(fields, "IDX");
+			tMission.Type = GetString(fields, "Type");
+			tMission.Category = GetInt(fields, "Category");
+			tMission.Reward = GetString(fields, "Reward");
+			tMission.RewardValue = GetLong(fields, "RewardValue");
+			tMission.Effect = GetString(fields, "Effect");
+			tMission.EffetValue = GetLong(fields, "EffectValue01");
+			tMission.Icon = GetString(fields, "Icon");
+			tMission.TargetCaption = GetString(fields, "TargetCaption");
+			tMission.Discription = GetString(fields, "Discription");
+			m_TBMissionDic.Add(tMission.Idx, tMission);
 		}
 	}
 
