@@ -120,18 +120,15 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 	private TableFileInfo GetTextAsset(string fileName)
 	{
 		string path = "Table/" + fileName;
-		TextAsset textAsset = null;
 		if (!m_LoadPatchData)
 		{
-			textAsset = (TextAsset)Resources.Load(path, typeof(TextAsset));
-			TableFileInfo result = new TableFileInfo(textAsset.name, textAsset.text);
-			return result;
+			TextAsset textAsset = (TextAsset)Resources.Load(path, typeof(TextAsset));
+			return new TableFileInfo(textAsset.name, textAsset.text);
 		}
 		string patchData = GetPatchData(fileName);
 		if (patchData != string.Empty)
 		{
-			TableFileInfo result2 = new TableFileInfo(fileName, patchData);
-			return result2;
+			return new TableFileInfo(fileName, patchData);
 		}
 		return new TableFileInfo(string.Empty, string.Empty);
 	}
@@ -142,35 +139,34 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		try
 		{
 			MemoryStream baseInputStream = new MemoryStream(m_PatchData);
-			ZipInputStream val = new ZipInputStream((Stream)baseInputStream);
-			val.Password = "1234";
-			ZipEntry nextEntry = val.GetNextEntry();
+			ZipInputStream zipStream = new ZipInputStream(baseInputStream);
+			zipStream.Password = "1234";
+			ZipEntry nextEntry = zipStream.GetNextEntry();
 			while (nextEntry != null)
 			{
-				string name = nextEntry.Name;
-				string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(name);
+				string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(nextEntry.Name);
 				if (tableName.Equals(fileNameWithoutExtension))
 				{
 					// The entry is copied through a 100 KB buffer into a growing stream, so an
 					// entry larger than the buffer is still read in full.
-					byte[] array = new byte[102400];
+					byte[] buffer = new byte[102400];
 					using (MemoryStream memoryStream = new MemoryStream())
 					{
-						int num = 0;
-						while ((num = val.Read(array, 0, array.Length)) > 0)
+						int count = 0;
+						while ((count = zipStream.Read(buffer, 0, buffer.Length)) > 0)
 						{
-							memoryStream.Write(array, 0, num);
+							memoryStream.Write(buffer, 0, count);
 						}
-						string @string = Encoding.UTF8.GetString(memoryStream.ToArray());
+						string entryText = Encoding.UTF8.GetString(memoryStream.ToArray());
 						baseInputStream.Close();
-						val.Close();
-						return @string;
+						zipStream.Close();
+						return entryText;
 					}
 				}
-				nextEntry = val.GetNextEntry();
+				nextEntry = zipStream.GetNextEntry();
 			}
 			baseInputStream.Close();
-			val.Close();
+			zipStream.Close();
 		}
 		catch (Exception ex)
 		{
@@ -189,8 +185,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			m_AnalysisTableName = tableFileInfo.m_FileName;
 		}
-		string text = string.Empty;
-		text = ((textData == string.Empty) ? tableFileInfo.m_Data : textData.Trim());
+		string text = (textData == string.Empty) ? tableFileInfo.m_Data : textData.Trim();
 		if (text == string.Empty)
 		{
 			return false;
@@ -202,24 +197,23 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		// Everything before the first occurrence of the index column name is dropped, so any
 		// preamble ahead of the header row is ignored. The match is case-sensitive, which is why
 		// the table loaders pass "IDX" rather than the default "idx".
-		int num = text.IndexOf(index);
-		string text2 = text.Substring(num);
-		string[] separator = new string[1] { "\r\n" };
+		string tableText = text.Substring(text.IndexOf(index));
+		string[] separator = new string[] { "\r\n" };
 		// Rows are split only on "\r\n". Row 0 is the header and the rest become data rows,
 		// including any trailing empty row left by a final line break.
-		string[] array = text2.Split(separator, StringSplitOptions.None);
-		string[] array2 = array[0].Split(new char[1] { '\t' });
-		for (int i = 0; i < array2.Length; i++)
+		string[] rows = tableText.Split(separator, StringSplitOptions.None);
+		string[] headers = rows[0].Split('\t');
+		for (int i = 0; i < headers.Length; i++)
 		{
-			char[] trimChars = new char[3] { '\n', '\r', ' ' };
+			char[] trimChars = new char[] { '\n', '\r', ' ' };
 			// Maps each header name to its column position, e.g. "IDX\tCost\tCaption" gives IDX=0,
 			// Cost=1, Caption=2. A repeated header name makes Add throw.
-			m_ParseColumnDic.Add(array2[i].Trim(trimChars), i);
+			m_ParseColumnDic.Add(headers[i].Trim(trimChars), i);
 		}
 		m_ParseLineList.Clear();
-		for (int j = 1; j < array.Length; j++)
+		for (int j = 1; j < rows.Length; j++)
 		{
-			m_ParseLineList.Add(array[j]);
+			m_ParseLineList.Add(rows[j]);
 		}
 		return true;
 	}
@@ -235,14 +229,13 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 			MUtil.LogError("Not Exist Key:" + m_AnalysisTableName + " " + columnName);
 			return 0;
 		}
-		int num = m_ParseColumnDic[columnName];
+		int column = m_ParseColumnDic[columnName];
 		int result;
 		// TryParse sets result to 0 on failure, so a bad cell never stops the load; it only shows
 		// up in the log.
-		bool flag = int.TryParse(fields[num], out result);
-		if (!flag && !fields[num].Equals(string.Empty))
+		if (!int.TryParse(fields[column], out result) && !fields[column].Equals(string.Empty))
 		{
-			MUtil.LogError("Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[num]);
+			MUtil.LogError("Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[column]);
 		}
 		return result;
 	}
@@ -258,12 +251,11 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 			MUtil.LogError("Not Exist Key:" + m_AnalysisTableName + " " + columnName);
 			return 0;
 		}
-		int num = m_ParseColumnDic[columnName];
+		int column = m_ParseColumnDic[columnName];
 		long result;
-		bool flag = long.TryParse(fields[num], out result);
-		if (!flag && !fields[num].Equals(string.Empty))
+		if (!long.TryParse(fields[column], out result) && !fields[column].Equals(string.Empty))
 		{
-			MUtil.LogError("Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[num]);
+			MUtil.LogError("Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[column]);
 		}
 		return result;
 	}
@@ -278,12 +270,11 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 			MUtil.LogError("Not Exist Key:" + columnName);
 			return 0f;
 		}
-		int num = m_ParseColumnDic[columnName];
+		int column = m_ParseColumnDic[columnName];
 		float result;
-		bool flag = float.TryParse(fields[num], NumberStyles.Float, CultureInfo.InvariantCulture, out result);
-		if (!flag && !fields[num].Equals(string.Empty))
+		if (!float.TryParse(fields[column], NumberStyles.Float, CultureInfo.InvariantCulture, out result) && !fields[column].Equals(string.Empty))
 		{
-			MUtil.LogError("Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[num]);
+			MUtil.LogError("Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[column]);
 		}
 		return result;
 	}
@@ -299,17 +290,17 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 			MUtil.LogError("Not Exist Key:" + columnName);
 			return string.Empty;
 		}
-		int num = m_ParseColumnDic[columnName];
-		string text = fields[num];
-		if (string.IsNullOrEmpty(text))
+		int column = m_ParseColumnDic[columnName];
+		string cell = fields[column];
+		if (string.IsNullOrEmpty(cell))
 		{
-			text = string.Empty;
+			cell = string.Empty;
 		}
 		else
 		{
-			text = text.Trim('\n', '\r', ' ').Replace("\\n", "\n");
+			cell = cell.Trim('\n', '\r', ' ').Replace("\\n", "\n");
 		}
-		return text;
+		return cell;
 	}
 
 	private string GetStringOriginal(string[] fields, string columnName)
@@ -319,17 +310,17 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 			MUtil.LogError("Not Exist Key:" + columnName);
 			return string.Empty;
 		}
-		int num = m_ParseColumnDic[columnName];
-		string text = fields[num];
-		if (string.IsNullOrEmpty(text))
+		int column = m_ParseColumnDic[columnName];
+		string cell = fields[column];
+		if (string.IsNullOrEmpty(cell))
 		{
-			text = string.Empty;
+			cell = string.Empty;
 		}
 		else
 		{
-			text = text.Trim('\n', '\r', ' ').Replace("\\n", "\n");
+			cell = cell.Trim('\n', '\r', ' ').Replace("\\n", "\n");
 		}
-		return text;
+		return cell;
 	}
 
 	private void LoadCityLevelTable()
@@ -385,10 +376,9 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBCityLevelDic[idx];
 		}
-		string text = "CityLevel";
 		if (!callUpdate)
 		{
-			MUtil.LogError("Table : Not Exit Key " + text);
+			MUtil.LogError("Table : Not Exit Key CityLevel");
 		}
 		return null;
 	}
@@ -399,15 +389,15 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 	/// </summary>
 	public TBCityLevel GetMaxCityLevel()
 	{
-		int num = -1;
+		int maxIdx = -1;
 		foreach (KeyValuePair<int, TBCityLevel> item in m_TBCityLevelDic)
 		{
-			if (item.Value.Idx > num)
+			if (item.Value.Idx > maxIdx)
 			{
-				num = item.Value.Idx;
+				maxIdx = item.Value.Idx;
 			}
 		}
-		return m_TBCityLevelDic[num];
+		return m_TBCityLevelDic[maxIdx];
 	}
 
 	private void LoadPRLevelTable()
@@ -447,25 +437,24 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBPRLevelDic[idx];
 		}
-		string text = "PRLevel";
 		if (!callUpdate)
 		{
-			MUtil.LogError("Table : Not Exit Key " + text);
+			MUtil.LogError("Table : Not Exit Key PRLevel");
 		}
 		return null;
 	}
 
 	public TBPRLevel GetMaxPRLevel()
 	{
-		int num = -1;
+		int maxIdx = -1;
 		foreach (KeyValuePair<int, TBPRLevel> item in m_TBPRLevelDic)
 		{
-			if (item.Value.Idx > num)
+			if (item.Value.Idx > maxIdx)
 			{
-				num = item.Value.Idx;
+				maxIdx = item.Value.Idx;
 			}
 		}
-		return m_TBPRLevelDic[num];
+		return m_TBPRLevelDic[maxIdx];
 	}
 
 	public List<TBPRLevel> GetPRLevelList()
@@ -517,25 +506,24 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBTapboosterLevelDic[idx];
 		}
-		string text = "TBTapBoosterLevel";
 		if (!callUpdate)
 		{
-			MUtil.LogError("Table : Not Exit Key " + text);
+			MUtil.LogError("Table : Not Exit Key TBTapBoosterLevel");
 		}
 		return null;
 	}
 
 	public TBTapBoosterLevel GetMaxTapBoosterLevel()
 	{
-		int num = -1;
+		int maxIdx = -1;
 		foreach (KeyValuePair<int, TBTapBoosterLevel> item in m_TBTapboosterLevelDic)
 		{
-			if (item.Value.Idx > num)
+			if (item.Value.Idx > maxIdx)
 			{
-				num = item.Value.Idx;
+				maxIdx = item.Value.Idx;
 			}
 		}
-		return m_TBTapboosterLevelDic[num];
+		return m_TBTapboosterLevelDic[maxIdx];
 	}
 
 	private void LoadTaxBoosterLevelTable()
@@ -570,25 +558,24 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBTaxBoosterLevelDic[idx];
 		}
-		string text = "TBTaxBoosterLevel";
 		if (!callUpdate)
 		{
-			MUtil.LogError("Table : Not Exit Key " + text);
+			MUtil.LogError("Table : Not Exit Key TBTaxBoosterLevel");
 		}
 		return null;
 	}
 
 	public TBTaxBoosterLevel GetMaxTaxBoosterLevel()
 	{
-		int num = -1;
+		int maxIdx = -1;
 		foreach (KeyValuePair<int, TBTaxBoosterLevel> item in m_TBTaxBoosterLevelDic)
 		{
-			if (item.Value.Idx > num)
+			if (item.Value.Idx > maxIdx)
 			{
-				num = item.Value.Idx;
+				maxIdx = item.Value.Idx;
 			}
 		}
-		return m_TBTaxBoosterLevelDic[num];
+		return m_TBTaxBoosterLevelDic[maxIdx];
 	}
 
 	private void LoadTimeResultTable()
@@ -624,25 +611,24 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBTimeResultDic[idx];
 		}
-		string text = "TBTimeResult";
 		if (!callUpdate)
 		{
-			MUtil.LogError("Table : Not Exit Key " + text);
+			MUtil.LogError("Table : Not Exit Key TBTimeResult");
 		}
 		return null;
 	}
 
 	public TBTimeResult GetMaxTimeResult()
 	{
-		int num = -1;
+		int maxIdx = -1;
 		foreach (KeyValuePair<int, TBTimeResult> item in m_TBTimeResultDic)
 		{
-			if (item.Value.Idx > num)
+			if (item.Value.Idx > maxIdx)
 			{
-				num = item.Value.Idx;
+				maxIdx = item.Value.Idx;
 			}
 		}
-		return m_TBTimeResultDic[num];
+		return m_TBTimeResultDic[maxIdx];
 	}
 
 	private void LoadEventTable()
@@ -686,8 +672,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBEventDic[idx];
 		}
-		string text = "TBEvent";
-		MUtil.LogError("Table : Not Exit Key " + text);
+		MUtil.LogError("Table : Not Exit Key TBEvent");
 		return null;
 	}
 
@@ -702,8 +687,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 			}
 			return list;
 		}
-		string text = "TBEvent";
-		MUtil.LogError("Table: Not Exist Key : " + text);
+		MUtil.LogError("Table: Not Exist Key : TBEvent");
 		return null;
 	}
 
@@ -787,8 +771,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		}
 		// Reached when the key is missing or when the saved language is not KR, JP or US. Both
 		// cases log and return an empty string.
-		string text = "TBCaption";
-		MUtil.LogError("Table : Not Exit Key " + text + " key : " + idx);
+		MUtil.LogError("Table : Not Exit Key TBCaption key : " + idx);
 		return string.Empty;
 	}
 
@@ -822,8 +805,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBRevivalDic[idx];
 		}
-		string text = "TBRevival";
-		MUtil.LogError("Table : Not Exit Key " + text);
+		MUtil.LogError("Table : Not Exit Key TBRevival");
 		return null;
 	}
 
@@ -853,15 +835,15 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 	/// </summary>
 	public TBRevival GetRevivalByTypeMax(string type)
 	{
-		int num = -1;
+		int maxLevel = -1;
 		TBRevival result = null;
 		if (m_TBRevivalDic.Count > 0)
 		{
 			foreach (KeyValuePair<int, TBRevival> item in m_TBRevivalDic)
 			{
-				if (item.Value.Type == type && item.Value.TypeLevel > num)
+				if (item.Value.Type == type && item.Value.TypeLevel > maxLevel)
 				{
-					num = item.Value.TypeLevel;
+					maxLevel = item.Value.TypeLevel;
 					result = item.Value;
 				}
 			}
@@ -900,8 +882,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBBasicDic[idx].Value;
 		}
-		string text = "TBBasic";
-		MUtil.LogError("Table : Not Exit Key " + text);
+		MUtil.LogError("Table : Not Exit Key TBBasic");
 		return string.Empty;
 	}
 
@@ -939,8 +920,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBNPCCaptionDic[idx];
 		}
-		string text = "TBNPCCaption";
-		MUtil.LogError("Table : Not Exit Key " + text);
+		MUtil.LogError("Table : Not Exit Key TBNPCCaption");
 		return null;
 	}
 
@@ -1033,8 +1013,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBCouponDic[idx];
 		}
-		string text = "TBCoupon";
-		MUtil.LogError("Table : Not Exit Key " + text);
+		MUtil.LogError("Table : Not Exit Key TBCoupon");
 		return null;
 	}
 
@@ -1068,8 +1047,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 			}
 			return list;
 		}
-		string text = "TBCoupon List";
-		MUtil.LogError("Table: Not Exist Key : " + text);
+		MUtil.LogError("Table: Not Exist Key : TBCoupon List");
 		return null;
 	}
 
@@ -1106,22 +1084,21 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBFestivalLevelDic[idx];
 		}
-		string text = "TBFestivalLevel";
-		MUtil.LogError("Table : Not Exit Key " + text);
+		MUtil.LogError("Table : Not Exit Key TBFestivalLevel");
 		return null;
 	}
 
 	public TBFestivalLevel GetMaxFestivalLevel()
 	{
-		int num = -1;
+		int maxIdx = -1;
 		foreach (KeyValuePair<int, TBFestivalLevel> item in m_TBFestivalLevelDic)
 		{
-			if (item.Value.Idx > num)
+			if (item.Value.Idx > maxIdx)
 			{
-				num = item.Value.Idx;
+				maxIdx = item.Value.Idx;
 			}
 		}
-		return m_TBFestivalLevelDic[num];
+		return m_TBFestivalLevelDic[maxIdx];
 	}
 
 	public List<TBFestivalLevel> GetFestivalLevelList()
@@ -1179,8 +1156,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBArdorShopVehicleDic[idx];
 		}
-		string text = "TBArdorShopVehicle";
-		MUtil.LogError("Table : Not Exit Key " + text);
+		MUtil.LogError("Table : Not Exit Key TBArdorShopVehicle");
 		return null;
 	}
 
@@ -1245,8 +1221,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBShopDic[idx];
 		}
-		string text = "TBRuby";
-		MUtil.LogError("Table : Not Exit Key " + text);
+		MUtil.LogError("Table : Not Exit Key TBRuby");
 		return null;
 	}
 
@@ -1298,8 +1273,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		{
 			return m_TBMissionDic[idx];
 		}
-		string text = "TBMission";
-		MUtil.LogError("Table : Not Exit Key " + text);
+		MUtil.LogError("Table : Not Exit Key TBMission");
 		return null;
 	}
 
@@ -1311,8 +1285,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 	{
 		if (m_TBMissionDic.Count == 0)
 		{
-			string text = "TBMission";
-			MUtil.LogError("Table : Not Exit Key " + text);
+			MUtil.LogError("Table : Not Exit Key TBMission");
 			return null;
 		}
 		List<int> list = new List<int>();
@@ -1344,8 +1317,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 		}
 		if (list.Count == 0)
 		{
-			string text = "TBMission";
-			MUtil.LogError("Table : Not Exit Key " + text);
+			MUtil.LogError("Table : Not Exit Key TBMission");
 		}
 		return list;
 	}
