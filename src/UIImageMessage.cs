@@ -70,9 +70,9 @@ public class UIImageMessage : UIMenu
 		// button stays as it is until HideTwitterButton or CloseMessage.
 		if (!m_PostTwitter)
 		{
-			bool flag = File.Exists(Application.persistentDataPath + "/" + SingletonMonoBehaviour<GameManager>.Instance.ScreenShotFileName) && Application.internetReachability != NetworkReachability.NotReachable;
-			m_TwitterButtonParent.SetActive(flag);
-			m_PostTwitter = flag;
+			bool canShare = File.Exists(Application.persistentDataPath + "/" + SingletonMonoBehaviour<GameManager>.Instance.ScreenShotFileName) && Application.internetReachability != NetworkReachability.NotReachable;
+			m_TwitterButtonParent.SetActive(canShare);
+			m_PostTwitter = canShare;
 		}
 	}
 

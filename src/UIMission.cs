@@ -76,10 +76,10 @@ public class UIMission : UIMenu
 		m_MissionPrefabList = new List<Transform>();
 		for (int k = 0; k < SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList.Count; k++)
 		{
-			Transform transform = SingletonMonoBehaviour<SpawnManager>.Instance.Spawn("UI", "UIButtonMission", DirectoryPath.Prefabs_UI, m_MissionGrid.transform);
-			transform.localScale = Vector3.one;
-			transform.localPosition = Vector3.zero;
-			m_MissionPrefabList.Add(transform);
+			Transform missionRow = SingletonMonoBehaviour<SpawnManager>.Instance.Spawn("UI", "UIButtonMission", DirectoryPath.Prefabs_UI, m_MissionGrid.transform);
+			missionRow.localScale = Vector3.one;
+			missionRow.localPosition = Vector3.zero;
+			m_MissionPrefabList.Add(missionRow);
 		}
 	}
 
@@ -111,13 +111,13 @@ public class UIMission : UIMenu
 	private void SetMissionGrid()
 	{
 		List<int> missionList = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList;
-		int num = 0;
-		int num2 = 0;
+		int missionCount = 0;
+		int completeCount = 0;
 		for (int i = 0; i < missionList.Count; i++)
 		{
-			// num counts all missions shown and num2 counts completed ones. For example, 5
-			// missions with 2 done set the target label to 5 and the success label to 2.
-			num++;
+			// missionCount counts all missions shown and completeCount counts completed ones. For
+			// example, 5 missions with 2 done set the target label to 5 and the success label to 2.
+			missionCount++;
 			TBMission mission = SingletonMonoBehaviour<TableManager>.Instance.GetMission(missionList[i]);
 			MUtil.FindChildCompoenet<UILabel>(m_MissionPrefabList[i], "UILabelTitle").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption(mission.Discription, string.Empty);
 			// The target caption is a format string whose {0} is replaced by the mission's
@@ -146,7 +146,7 @@ public class UIMission : UIMenu
 			// others show the stored effect value for that index.
 			if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionCompleteList[i])
 			{
-				num2++;
+				completeCount++;
 				MUtil.FindChild(m_MissionPrefabList[i], "UILabelEffectValue").gameObject.SetActive(false);
 				MUtil.FindChild(m_MissionPrefabList[i], "UILabelComplete").gameObject.SetActive(true);
 				MUtil.FindChildCompoenet<UILabel>(m_MissionPrefabList[i], "UILabelComplete").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("UiMission_03", string.Empty);
@@ -158,8 +158,8 @@ public class UIMission : UIMenu
 				MUtil.FindChildCompoenet<UILabel>(m_MissionPrefabList[i], "UILabelEffectValue").text = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionEffectList[i].ToString();
 			}
 		}
-		m_UILabelTargetCount.text = num.ToString();
-		m_UILabelSucessCount.text = num2.ToString();
+		m_UILabelTargetCount.text = missionCount.ToString();
+		m_UILabelSucessCount.text = completeCount.ToString();
 	}
 
 	public override void Update()
